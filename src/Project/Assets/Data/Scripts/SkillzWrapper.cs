@@ -1,0 +1,88 @@
+using UnityEngine;
+using SkillzSDK;
+
+public class SkillzWrapperScript : MonoBehaviour {
+
+  public static SkillzWrapperScript instance {
+    get;
+    private set;
+  }
+
+  public bool skillzActive {
+    get;
+    private set;
+  }
+
+  void Awake() {
+    if( instance != null) {
+      Destroy(this.gameObject);
+      return;
+    }
+    instance = this;
+    DontDestroyOnLoad(this.gameObject);
+
+    skillzActive = false;
+  }
+
+  void Start() {
+   
+  }
+  
+	void Update () {
+	
+	}
+
+  public void Launch( bool portrait = true) {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnSkillzWillLaunch() {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnSkillzLaunchCompleted() {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnSkillzWillExit() {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnTournamentAborted() {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnTournamentWillBegin( Match match) {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void OnTournamentCompleted() {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void UpdatePlayerScore( int score) {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+
+  public void FinishTournament( int score) {
+    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+      return;
+    }
+  }
+}
