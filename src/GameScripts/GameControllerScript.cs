@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
+public enum EGameState { Loading, Title, Ingame, LevelEnd, Shop, DramemexGames };
+
 public class GameControllerScript : MonoBehaviour {
     public static GameControllerScript instance { get; private set; }
     public bool isLevelRetriedAfterFail {get; private set;}
@@ -408,7 +410,7 @@ public class GameControllerScript : MonoBehaviour {
             case EGameState.LevelEnd:
             scoreDisplay.SetState(UIBarSliderScript.EState.MovingOffscreen);
             if (nextState == EGameState.Title) {
-                if (ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.Disabled) {
+                if (ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
                     if (playsTillNextInterstitialAd <= 0) {
                         if (AdControllerScript.instance.DisplayInterstitialAd()) {
                             ResetAdIntervalCounters();

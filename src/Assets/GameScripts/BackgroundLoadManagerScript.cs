@@ -4,6 +4,8 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 
+public delegate void LoadCallback(string file, bool success);
+
 public class LoadItem {
 	public string file;
 	public LoadCallback callback;

@@ -6,6 +6,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+public delegate void DownloadCallback(string file, bool success);
+
 public class DownloadItem
 {
     public string file;

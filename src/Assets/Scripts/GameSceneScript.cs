@@ -88,6 +88,9 @@ public class GameSceneScript : GameSceneBaseScript {
 		case EState.Start:
 			score = 0;
 			countdown = 0.5f;
+			if(!GameControllerScript.instance.IsContinue()) {
+				GameControllerScript.instance.AllowContinue(true);
+			}
 			if(firstPlay && tutorialSprite != null) {
 				firstPlay = false;
 				GameControllerScript.instance.DisplayTutorial(tutorialSprite);

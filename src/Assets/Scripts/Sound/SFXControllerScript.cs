@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum ESound { Click, CollectToken };
+
 //	SFXControllerScript:
 /// <summary>
 ///  Controls sound effects and swooshes.

@@ -33,55 +33,55 @@ public class SkillzWrapperScript : MonoBehaviour {
 	}
 
   public void Launch( bool portrait = true) {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnSkillzWillLaunch() {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnSkillzLaunchCompleted() {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnSkillzWillExit() {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnTournamentAborted() {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnTournamentWillBegin( Match match) {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void OnTournamentCompleted() {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void UpdatePlayerScore( int score) {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }
 
   public void FinishTournament( int score) {
-    if( ConfigCommonScript.instance.skillzSupport == ESkillzSupport.ENoSupport) {
+    if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
   }

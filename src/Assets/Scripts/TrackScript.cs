@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// marks the ground of the track that the runners land on
+public class TrackScript : MonoBehaviour {
+
+}

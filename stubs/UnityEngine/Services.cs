@@ -1,0 +1,318 @@
+// Stand-in for UnityEngine (Unity's engine API): Time, Input, KeyCode, Application, PlayerPrefs, Debug, Screen, AndroidJavaClass/Object (the device). Not the real engine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float delta, unscaledDelta;
+        internal static bool inFixedStep;
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+        public static float maximumDeltaTime = 0.3333333f;
+        public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
+        public static float unscaledDeltaTime { get { return unscaledDelta; } }
+        public static float smoothDeltaTime { get { return delta; } }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static float fixedTime { get { return time; } }
+        public static int frameCount { get; private set; }
+
+        internal static void BeginFrame(float dt)
+        {
+            frameCount++;
+            unscaledDelta = dt;
+            delta = dt * timeScale;
+            time += delta;
+            unscaledTime += dt;
+        }
+        internal static void ResetClock()
+        {
+            delta = unscaledDelta = 0f; time = unscaledTime = 0f; frameCount = 0;
+            timeScale = 1f; fixedDeltaTime = 0.02f; inFixedStep = false;
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position, deltaPosition;
+        public TouchPhase phase;
+    }
+
+    // The host sets the state (SetMouseButton, SetKey, mousePosition); Down/Up hold for the one frame after a change.
+    public static class Input
+    {
+        class KeyState { public bool held, pendingDown, pendingUp, down, up; }
+        static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
+        static KeyState Get(KeyCode k) { if (!keys.TryGetValue(k, out KeyState s)) keys[k] = s = new KeyState(); return s; }
+
+        public static Vector3 mousePosition { get; set; }
+        public static bool multiTouchEnabled = true;
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
+        public static bool anyKey { get { return keys.Values.Any(k => k.held); } }
+        public static bool anyKeyDown { get { return keys.Values.Any(k => k.down); } }
+
+        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
+        public static void SetKey(KeyCode key, bool down)
+        {
+            KeyState s = Get(key);
+            if (s.held == down) return;
+            s.held = down;
+            if (down) s.pendingDown = true; else s.pendingUp = true;
+        }
+
+        internal static void BeginFrame()
+        {
+            foreach (KeyState s in keys.Values)
+            {
+                s.down = s.pendingDown; s.up = s.pendingUp;
+                s.pendingDown = s.pendingUp = false;
+            }
+        }
+        internal static void ResetState() { keys.Clear(); mousePosition = Vector3.zero; }
+
+        public static bool GetMouseButton(int button) { return Get(KeyCode.Mouse0 + button).held; }
+        public static bool GetMouseButtonDown(int button) { return Get(KeyCode.Mouse0 + button).down; }
+        public static bool GetMouseButtonUp(int button) { return Get(KeyCode.Mouse0 + button).up; }
+        public static bool GetKey(KeyCode key) { return Get(key).held; }
+        public static bool GetKeyDown(KeyCode key) { return Get(key).down; }
+        public static bool GetKeyUp(KeyCode key) { return Get(key).up; }
+        public static float GetAxis(string axisName) { return 0f; }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English = 10, Unknown = 42 }
+
+    public static class Application
+    {
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        static string persistentPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
+        static string cachePath = Path.Combine(Path.GetTempPath(), "unity-standin", "cache");
+
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(persistentPath); return persistentPath; }
+            set { if (persistentPath != value) { persistentPath = value; PlayerPrefs.Unload(); } }
+        }
+        public static string temporaryCachePath { get { Directory.CreateDirectory(cachePath); return cachePath; } set { cachePath = value; } }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isMobilePlatform { get { return true; } }
+        public static bool isFocused { get { return true; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static string version = "1.0";
+        public static string identifier = "com.dramemex.game";
+        public static string bundleIdentifier { get { return identifier; } }
+        public static string productName = "Game";
+        public static string companyName = "Dramemex";
+        public static string unityVersion { get { return "2017.4.0f1"; } }
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
+
+        public static void OpenURL(string url) { EngineHost.Print("OpenURL: " + url); }
+
+        public static void Quit()
+        {
+            if (EngineHost.quitRequested) return;
+            EngineHost.quitRequested = true;
+            EngineHost.Broadcast("OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+        {
+            delegateMethod?.Invoke("00000000-0000-0000-0000-000000000001", true, "");
+            return true;
+        }
+    }
+
+    // Kept in memory; loaded from persistentDataPath/playerprefs.json at first use, written by Save() and on quit.
+    public static class PlayerPrefs
+    {
+        class Store
+        {
+            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
+            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+        }
+        static Store store;
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+
+        static Store Data
+        {
+            get
+            {
+                if (store != null) return store;
+                store = new Store();
+                try { if (File.Exists(FilePath)) store = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) ?? new Store(); }
+                catch (Exception e) { Debug.LogWarning("PlayerPrefs: could not read " + FilePath + ": " + e.Message); }
+                return store;
+            }
+        }
+        internal static void Unload() { store = null; }
+
+        public static void Save()
+        {
+            if (store == null) return;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(store, new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
+        public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; }
+        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
+        public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? ""; }
+        public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
+        public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+        public static void DeleteKey(string key) { Remove(key); }
+        public static void DeleteAll() { store = new Store(); }
+    }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+        void Log(object message);
+    }
+
+    public class Logger : ILogger
+    {
+        public bool logEnabled { get; set; } = true;
+        public LogType filterLogType { get; set; } = LogType.Log;
+        public void Log(object message) { Debug.Log(message); }
+    }
+
+    // Log prints the message as is; warnings, errors and exceptions get a "Warning: "/"Error: "/"Exception: " prefix.
+    public static class Debug
+    {
+        static readonly Logger theLogger = new Logger();
+        public static bool isDebugBuild = true;
+        public static ILogger logger { get { return theLogger; } }
+        public static ILogger unityLogger { get { return theLogger; } }
+        internal static void ResetState() { isDebugBuild = true; theLogger.logEnabled = true; }
+
+        static void Write(string prefix, object message, LogType type)
+        {
+            if (!theLogger.logEnabled) return;
+            string text = message == null ? "Null" : message.ToString();
+            EngineHost.Print(prefix + text);
+            Application.RaiseLog(text, type);
+        }
+        public static void Log(object message) { Write("", message, LogType.Log); }
+        public static void Log(object message, Object context) { Write("", message, LogType.Log); }
+        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args), LogType.Log); }
+        public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
+        public static void LogWarning(object message, Object context) { Write("Warning: ", message, LogType.Warning); }
+        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args), LogType.Warning); }
+        public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
+        public static void LogError(object message, Object context) { Write("Error: ", message, LogType.Error); }
+        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args), LogType.Error); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception, LogType.Exception); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? "", LogType.Assert); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
+        public static void Break() { }
+    }
+
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi { get; set; } = 420f;
+        public static bool fullScreen { get; set; } = true;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static int sleepTimeout { get; set; } = -2;
+        public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000001"; } }
+        public static string deviceModel { get { return "Stand-in Device"; } }
+        public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
+        public static int systemMemorySize { get { return 4096; } }
+    }
+
+    // The Android device: every constructor and Call is recorded in `calls` and printed as "[device] ...".
+    public class AndroidJavaObject : IDisposable
+    {
+        public static readonly List<string> calls = new List<string>();
+        internal readonly string className;
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className;
+            if (!(this is AndroidJavaClass)) Record("new " + className + "(" + Args(args) + ")");
+        }
+        AndroidJavaObject(string className, bool returned) { this.className = className; }
+
+        static void Record(string line) { calls.Add(line); EngineHost.Print("[device] " + line); }
+        static string Args(object[] args)
+        {
+            return args == null ? "" : string.Join(", ", args.Select(a => a is AndroidJavaObject o ? o.className : a == null ? "null" : a.ToString()));
+        }
+        static T Result<T>(string name)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name, true);
+            if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass(name);
+            if (typeof(T) == typeof(string)) return (T)(object)name;
+            return default(T);
+        }
+
+        public void Call(string methodName, params object[] args) { Record(className + "." + methodName + "(" + Args(args) + ")"); }
+        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return typeof(T) == typeof(string) ? default(T) : Result<T>(methodName); }
+        public void CallStatic(string methodName, params object[] args) { Record(className + "." + methodName + "(" + Args(args) + ")"); }
+        public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return typeof(T) == typeof(string) ? default(T) : Result<T>(methodName); }
+        public T Get<T>(string fieldName) { return Result<T>(fieldName); }
+        public T GetStatic<T>(string fieldName) { return Result<T>(fieldName); }
+        public void Set<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
+        public void SetStatic<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
+        public IntPtr GetRawObject() { return IntPtr.Zero; }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { EngineHost.Print("[device] vibrate"); }
+    }
+}

@@ -1,0 +1,141 @@
+// Stand-in for UnityEngine (Unity's engine API): Transform (hierarchy, local/world position, rotation, scale). Not the real engine.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 localPositionValue = Vector3.zero;
+        internal Quaternion localRotationValue = Quaternion.identity;
+        internal Vector3 localScaleValue = Vector3.one;
+        public bool hasChanged = true;
+
+        internal Transform() { }
+
+        public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+        public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+
+        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; hasChanged = true; } }
+        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; hasChanged = true; } }
+        public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return parentTransform != null ? parentTransform.TransformPoint(localPositionValue) : localPositionValue; }
+            set { localPosition = parentTransform != null ? parentTransform.InverseTransformPoint(value) : value; }
+        }
+        public Quaternion rotation
+        {
+            get { return parentTransform != null ? parentTransform.rotation * localRotationValue : localRotationValue; }
+            set { localRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale
+        {
+            get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScaleValue) : localScaleValue; }
+        }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = localPositionValue + localRotationValue * Vector3.Scale(localScaleValue, p);
+            return parentTransform != null ? parentTransform.TransformPoint(local) : local;
+        }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = parentTransform != null ? parentTransform.InverseTransformPoint(p) : p;
+            Vector3 v = Quaternion.Inverse(localRotationValue) * (local - localPositionValue);
+            return new Vector3(Div(v.x, localScaleValue.x), Div(v.y, localScaleValue.y), Div(v.z, localScaleValue.z));
+        }
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
+
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        {
+            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+        }
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotationValue * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self) localRotation = localRotationValue * q;
+            else rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { LookAt(target.position); }
+        public void LookAt(Vector3 worldPosition) { if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position); }
+
+        // ---- hierarchy ----
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentTransform) return;
+            for (Transform t = p; t != null; t = t.parentTransform)
+                if (t == this) return;
+            Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (p == null && parentTransform != null && !gameObject.isAsset)
+                gameObject.ownScene = parentTransform.gameObject.sceneData ?? EngineHost.SceneForNewObjects();
+            AttachTo(p);
+            if (worldPositionStays)
+            {
+                position = pos; rotation = rot;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            if (wasActive != gameObject.activeInHierarchy) EngineHost.RefreshActivation(gameObject);
+        }
+        internal void AttachTo(Transform p)
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform = p;
+            p?.children.Add(this);
+            hasChanged = true;
+        }
+        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
+        public int GetSiblingIndex() { return parentTransform != null ? parentTransform.children.IndexOf(this) : 0; }
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+        }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => !c.destroyed && c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public Transform FindChild(string path) { return Find(path); }
+    }
+}

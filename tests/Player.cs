@@ -1,0 +1,60 @@
+// Test helper: boots the game through host's scenes in a fresh data folder and records what it prints.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Player : IDisposable
+{
+    public readonly List<string> printed = new List<string>();
+    public readonly string folder = Path.Combine(Path.GetTempPath(), "runner-test-" + Guid.NewGuid().ToString("N"));
+
+    public Player(bool skillz = false, bool boot = true)
+    {
+        EngineHost.output = line => printed.Add(line);
+        if (boot)
+        {
+            Boot(skillz);
+        }
+    }
+
+    // boots (again: a restart keeps the data folder) and waits for the title
+    public void Boot(bool skillz = false)
+    {
+        Game.Boot(folder, skillz);
+        Game.Wait(5);
+    }
+
+    public void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Game.Command(command);
+        }
+    }
+
+    public string Screen()
+    {
+        return Game.Show();
+    }
+
+    public bool Printed(string text)
+    {
+        return printed.Exists(line => line.Contains(text));
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        try
+        {
+            Directory.Delete(folder, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
