@@ -238,6 +238,7 @@ public static class CommonScene
         Scenes.Button("DeleteButton", o, new Vector3(200, -300, 0), options, "OnDeletePress");
         Scenes.Button("OptionsFacebookButton", o, new Vector3(-200, -500, 0), options, "OnFacebookButton");
         Scenes.Button("OptionsTwitterButton", o, new Vector3(200, -500, 0), options, "OnTwitterButton");
+        Scenes.Button("OptionsCloseButton", o, new Vector3(400, 500, 0), options, "Close");
         // the debug toggles
         Scenes.Button("WipeSaveButton", o, new Vector3(-300, -650, 0), options, "OnWipeSave");
         Scenes.Button("AllLevelsCompleteButton", o, new Vector3(0, -650, 0), options, "OnAllLevelsComplete");

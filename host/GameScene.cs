@@ -20,8 +20,9 @@ public static class GameScene
     public const float HurdleHeight = 0.7f, HurdleDepth = 0.1f;
     public const float WaterLength = 1.8f, WaterLip = 0.05f;     // the water's surface stands a touch above the ground
     public const float LimboBarBottom = 1.2f, LimboBarHeight = 0.3f; // under a standing runner's head, over a sliding one's
-    // An AI runner jumps (or starts sliding) this far before an obstacle: its whole box clears a hurdle or the water
-    // at any speed between MinSpeed and MaxSpeed (see the sums in the report / tests).
+    // An AI runner jumps (or starts sliding) this far before an obstacle. A jump keeps the feet above the hurdle's
+    // top from 0.10 s to 0.54 s, above the water's surface from 0.01 s to 0.63 s: taking off 1.6 to 3.3 m before the
+    // centre clears both at any speed from MinSpeed to MaxSpeed, so 2.5 m (less a fixed step) is safe.
     public const float AIDistanceToJump = 2.5f;
 
     public static void Build()

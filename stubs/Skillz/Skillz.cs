@@ -1,5 +1,5 @@
 // Stand-in for the Skillz SDK (a tournament service): plain; launching calls the registered delegate back and
-// begins a match; scores are printed and recorded; after the final score the match completes and the next begins.
+// begins a match; scores are printed; after the final score the match completes and the next begins.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ namespace SkillzSDK
     public class Match
     {
         public int ID;
-        public string Name;
         public Dictionary<string, string> GameParams = new Dictionary<string, string>();
     }
 
@@ -25,11 +24,6 @@ namespace SkillzSDK
         void Awake()
         {
             DontDestroyOnLoad(gameObject);
-            SkillzCrossPlatform.Register(this);
-        }
-
-        void OnEnable()
-        {
             SkillzCrossPlatform.Register(this);
         }
     }
@@ -53,22 +47,9 @@ namespace SkillzSDK
         static SkillzDelegateInit registered;
         static int matchCount;
 
-        // The tournament's game parameters, as set in the Skillz developer console (the host may set them).
-        public static Dictionary<string, string> gameParams = new Dictionary<string, string> { { "mode", "standard" } };
-        public static Match currentMatch { get; private set; }
-        public static int currentScore { get; private set; }
-        public static readonly List<int> finalScores = new List<int>();
-
-        // For tests: nothing registered, no match, nothing recorded.
-        public static void Reset()
-        {
-            registered = null;
-            matchCount = 0;
-            currentMatch = null;
-            currentScore = 0;
-            finalScores.Clear();
-            gameParams = new Dictionary<string, string> { { "mode", "standard" } };
-        }
+        static Match currentMatch;
+        // The tournament's game parameters, as set in the Skillz developer console.
+        static readonly Dictionary<string, string> gameParams = new Dictionary<string, string> { { "mode", "standard" } };
 
         internal static void Register(SkillzDelegateInit init)
         {
@@ -109,27 +90,18 @@ namespace SkillzSDK
         static void BeginMatch()
         {
             matchCount++;
-            currentScore = 0;
-            currentMatch = new Match { ID = matchCount, Name = "Tournament " + matchCount, GameParams = new Dictionary<string, string>(gameParams) };
+            currentMatch = new Match { ID = matchCount, GameParams = new Dictionary<string, string>(gameParams) };
             Print("match " + matchCount + " begins {" + string.Join(", ", gameParams.Select(p => p.Key + "=" + p.Value)) + "}");
             foreach (SkillzDelegateStandard d in Delegates<SkillzDelegateStandard>()) d.OnTournamentWillBegin(currentMatch);
         }
 
-        public static bool IsMatchInProgress()
-        {
-            return currentMatch != null;
-        }
-
         public static void UpdatePlayersCurrentScore(int score)
         {
-            currentScore = score;
             Print("score " + score);
         }
 
         public static void ReportFinalScore(int score)
         {
-            currentScore = score;
-            finalScores.Add(score);
             Print("final score " + score + (currentMatch != null ? " (match " + currentMatch.ID + ")" : ""));
             if (currentMatch != null && registered != null)
             {
@@ -145,17 +117,6 @@ namespace SkillzSDK
             foreach (SkillzDelegateStandard d in Delegates<SkillzDelegateStandard>()) d.OnTournamentCompleted();
             yield return null;
             BeginMatch();
-        }
-
-        public static void AbortMatch()
-        {
-            if (currentMatch == null)
-            {
-                return;
-            }
-            Print("match " + currentMatch.ID + " aborted");
-            currentMatch = null;
-            foreach (SkillzDelegateBase d in Delegates<SkillzDelegateBase>()) d.OnTournamentAborted();
         }
     }
 }

@@ -259,7 +259,6 @@ namespace UnityEngine
             finally { deferActivation--; buildingScene = previous; }
             scene.loaded = true;
             if (deferActivation == 0) RunDeferred();
-            SceneManager.RaiseLoaded(new Scene(scene), mode);
         }
 
         static void UnloadNow(SceneData scene)
@@ -297,7 +296,6 @@ namespace UnityEngine
             AndroidJavaObject.calls.Clear();
             Random.InitState(12345);
             Font.ResetEvents();
-            SceneManager.ResetEvents();
         }
     }
 
@@ -310,17 +308,8 @@ namespace UnityEngine
     }
 }
 
-namespace UnityEngine.Events
-{
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-}
-
 namespace UnityEngine.SceneManagement
 {
-    using UnityEngine.Events;
-
     public enum LoadSceneMode { Single, Additive }
 
     public struct Scene
@@ -330,28 +319,16 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data?.name; } }
         public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public int handle { get { return data != null ? data.GetHashCode() : 0; } }
         public bool IsValid() { return data != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData d = data;
-            return EngineHost.liveObjects.Where(g => !g.destroyed && g.transform.parent == null && g.ownScene == d).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
-        public override int GetHashCode() { return handle; }
+        public override int GetHashCode() { return data != null ? data.GetHashCode() : 0; }
     }
 
     public static class SceneManager
     {
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        internal static void RaiseLoaded(Scene s, LoadSceneMode mode) { sceneLoaded?.Invoke(s, mode); }
-        internal static void ResetEvents() { sceneLoaded = null; }
-
         public static int sceneCountInBuildSettings { get { return EngineHost.buildScenes.Count; } }
-        public static int sceneCount { get { return EngineHost.loadedScenes.Count; } }
 
         static int IndexOf(string name)
         {
@@ -378,6 +355,5 @@ namespace UnityEngine.SceneManagement
         }
         public static Scene GetSceneByName(string name) { return new Scene(EngineHost.loadedScenes.FirstOrDefault(s => s.name == name)); }
         public static Scene GetSceneByBuildIndex(int index) { return new Scene(EngineHost.loadedScenes.FirstOrDefault(s => s.buildIndex == index)); }
-        public static Scene GetSceneAt(int index) { return new Scene(EngineHost.loadedScenes[index]); }
     }
 }

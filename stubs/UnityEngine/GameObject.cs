@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
 
     public sealed class GameObject : Object
     {
@@ -20,8 +19,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-        public bool isStatic;
-        public HideFlags hideFlags;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -78,8 +75,6 @@ namespace UnityEngine
             if (type == typeof(Transform)) return trans;
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (EngineHost.deferActivation == 0 && !isAsset) EngineHost.Activate(c);
             return c;
         }
@@ -87,10 +82,8 @@ namespace UnityEngine
         // ---- component lookup ----
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -134,14 +127,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in SelfAndDescendants(true).ToArray()) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = trans; t != null; t = t.parentTransform) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---- finding ----
         public static GameObject Find(string name)
@@ -154,12 +139,6 @@ namespace UnityEngine
                 return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
             }
             return EngineHost.liveObjects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.liveObjects.Where(g => !g.destroyed && g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 
@@ -175,10 +154,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
-        public void GetComponents<T>(List<T> results) { gameObjectRef.GetComponents(results); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
         public Component GetComponentInChildren(Type type, bool includeInactive = false) { return gameObjectRef.GetComponentInChildren(type, includeInactive); }
@@ -193,8 +170,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRef.BroadcastMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRef.SendMessageUpwards(methodName, value, options); }
 
         // engine-side hooks for built-in components (audio plays on awake, etc.)
         internal bool awoken;

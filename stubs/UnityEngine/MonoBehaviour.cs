@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -44,22 +42,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this).ToArray()) co.Stop();
-        }
-
-        public void Invoke(string methodName, float time) { StartCoroutine(InvokeRoutine(methodName, time, -1f)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(InvokeRoutine(methodName, time, repeatRate)); }
-        public void CancelInvoke() { foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this && c.invokeName != null).ToArray()) co.Stop(); }
-        public void CancelInvoke(string methodName) { foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this && c.invokeName == methodName).ToArray()) co.Stop(); }
-        public bool IsInvoking(string methodName) { return EngineHost.coroutines.Any(c => c.owner == this && c.invokeName == methodName && !c.finished); }
-        IEnumerator InvokeRoutine(string methodName, float time, float repeat)
-        {
-            EngineHost.coroutines.Last().invokeName = methodName;
-            yield return new WaitForSeconds(time);
-            do
-            {
-                Messages.Send(this, methodName, null, false);
-                if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-            } while (repeat >= 0f);
         }
 
         public static void print(object message) { Debug.Log(message); }
@@ -127,32 +109,12 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.unscaledTime < until; } }
     }
 
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
-        public int priority;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { done = true; completed?.Invoke(this); }
+        internal void Complete() { done = true; }
     }
 
     // A running coroutine: a stack of enumerators and the condition it waits for.
@@ -162,7 +124,6 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly IEnumerator first;
         internal readonly string methodName;
-        internal string invokeName;
         internal bool finished;
         Func<bool> waiting;
         int yieldFrame;

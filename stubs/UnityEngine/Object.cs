@@ -39,7 +39,6 @@ namespace UnityEngine
             EngineHost.QueueDestroy(obj, Time.time + t);
         }
         public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -51,7 +50,6 @@ namespace UnityEngine
 
         // ---- finding ----
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -145,6 +143,7 @@ namespace UnityEngine
             return to;
         }
 
+        static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
         static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
         static void CopyComponent(Component from, Component to, Dictionary<Object, Object> map)
@@ -172,7 +171,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || f.IsStatic) return false;
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsStatic) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             return IsSerializableType(f.FieldType);
         }
@@ -183,8 +182,8 @@ namespace UnityEngine
             if (t.IsArray) return IsSerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
-            if (t.IsValueType) return IsEngineType(t) || t.IsSerializable;
-            return t.IsSerializable && !t.IsGenericType && !typeof(IEnumerable).IsAssignableFrom(t);
+            if (t.IsValueType) return IsEngineType(t) || Marked(t);
+            return Marked(t) && !t.IsGenericType && !typeof(IEnumerable).IsAssignableFrom(t);
         }
 
         static object CopyValue(object value, Type type, Dictionary<Object, Object> map, bool engine, int depth)
@@ -211,7 +210,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) copy[e.Key] = CopyValue(e.Value, null, map, engine, depth + 1);
                 return copy;
             }
-            if (vt.IsSerializable && !typeof(Delegate).IsAssignableFrom(vt) && vt.GetConstructor(Type.EmptyTypes) != null)
+            if (Marked(vt) && !typeof(Delegate).IsAssignableFrom(vt) && vt.GetConstructor(Type.EmptyTypes) != null)
             {
                 object copy = Activator.CreateInstance(vt);
                 for (Type t = vt; t != null && t != typeof(object); t = t.BaseType)
@@ -240,16 +239,7 @@ namespace UnityEngine
     public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public readonly Type m_Type0; public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }
 
 namespace UnityEngine.Advertisements

@@ -5,10 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
     public class Rigidbody : Component
     {
@@ -20,29 +17,10 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
-        public bool freezeRotation;
         public RigidbodyConstraints constraints;
-        public CollisionDetectionMode collisionDetectionMode;
-        public RigidbodyInterpolation interpolation;
         internal bool sleeping;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * dt / mass; break;
-                case ForceMode.Acceleration: velocity += force * dt; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
         public void Sleep() { sleeping = true; velocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
         public bool IsSleeping() { return sleeping; }
@@ -75,38 +53,6 @@ namespace UnityEngine
         internal override Vector3 LocalSize { get { return size; } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f, height = 2f;
-        public int direction = 1;
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalSize
-        {
-            get { Vector3 s = Vector3.one * radius * 2f; s[direction] = Math.Max(height, radius * 2f); return s; }
-        }
-    }
-
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-        public bool convex;
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
-    }
-
     public class Collision
     {
         public Collider collider { get; internal set; }
@@ -114,12 +60,10 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
 
     // 2D physics types (the scripts only forward their messages; nothing simulates 2D here)
     public class Collider2D : Component { public bool isTrigger; public bool enabled = true; }
-    public class Rigidbody2D : Component { public Vector2 velocity; }
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }

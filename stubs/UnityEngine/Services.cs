@@ -13,15 +13,12 @@ namespace UnityEngine
         internal static bool inFixedStep;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static float maximumDeltaTime = 0.3333333f;
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float smoothDeltaTime { get { return delta; } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float dt)
@@ -48,14 +45,6 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
-        public TouchPhase phase;
-    }
-
     // The host sets the state (SetMouseButton, SetKey, mousePosition); Down/Up hold for the one frame after a change.
     public static class Input
     {
@@ -64,11 +53,6 @@ namespace UnityEngine
         static KeyState Get(KeyCode k) { if (!keys.TryGetValue(k, out KeyState s)) keys[k] = s = new KeyState(); return s; }
 
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled = true;
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
-        public static bool anyKey { get { return keys.Values.Any(k => k.held); } }
-        public static bool anyKeyDown { get { return keys.Values.Any(k => k.down); } }
 
         public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
         public static void SetKey(KeyCode key, bool down)
@@ -95,17 +79,14 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return Get(key).held; }
         public static bool GetKeyDown(KeyCode key) { return Get(key).down; }
         public static bool GetKeyUp(KeyCode key) { return Get(key).up; }
-        public static float GetAxis(string axisName) { return 0f; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, Unknown = 42 }
 
     public static class Application
     {
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         static string persistentPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
         static string cachePath = Path.Combine(Path.GetTempPath(), "unity-standin", "cache");
@@ -116,25 +97,15 @@ namespace UnityEngine
             set { if (persistentPath != value) { persistentPath = value; PlayerPrefs.Unload(); } }
         }
         public static string temporaryCachePath { get { Directory.CreateDirectory(cachePath); return cachePath; } set { cachePath = value; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return true; } }
-        public static bool isFocused { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static string version = "1.0";
         public static string identifier = "com.dramemex.game";
         public static string bundleIdentifier { get { return identifier; } }
-        public static string productName = "Game";
-        public static string companyName = "Dramemex";
-        public static string unityVersion { get { return "2017.4.0f1"; } }
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static event LogCallback logMessageReceived;
-        internal static void RaiseLog(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
 
         public static void OpenURL(string url) { EngineHost.Print("OpenURL: " + url); }
 
@@ -207,7 +178,6 @@ namespace UnityEngine
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
         public void Log(object message) { Debug.Log(message); }
     }
 
@@ -225,47 +195,22 @@ namespace UnityEngine
             if (!theLogger.logEnabled) return;
             string text = message == null ? "Null" : message.ToString();
             EngineHost.Print(prefix + text);
-            Application.RaiseLog(text, type);
         }
         public static void Log(object message) { Write("", message, LogType.Log); }
         public static void Log(object message, Object context) { Write("", message, LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args), LogType.Log); }
         public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { Write("Warning: ", message, LogType.Warning); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args), LogType.Warning); }
         public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
         public static void LogError(object message, Object context) { Write("Error: ", message, LogType.Error); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args), LogType.Error); }
         public static void LogException(Exception exception) { Write("Exception: ", exception, LogType.Exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? "", LogType.Assert); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
-
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; } = -2;
-        public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-    }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000001"; } }
-        public static string deviceModel { get { return "Stand-in Device"; } }
-        public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 
     // The Android device: every constructor and Call is recorded in `calls` and printed as "[device] ...".
@@ -302,17 +247,11 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) { return Result<T>(fieldName); }
         public void Set<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
         public void SetStatic<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
         public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() { EngineHost.Print("[device] vibrate"); }
     }
 }

@@ -11,48 +11,16 @@ namespace UnityEngine
 {
     public class WWWForm
     {
-        readonly List<(string name, byte[] value, string fileName, string mime)> fields = new List<(string, byte[], string, string)>();
-        readonly string boundary = "----UnityStandInBoundary" + Guid.NewGuid().ToString("N");
-
-        public void AddField(string fieldName, string value) { fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-        {
-            fields.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
-        }
-        bool Multipart { get { return fields.Any(f => f.fileName != null); } }
-
+        readonly List<(string name, string value)> fields = new List<(string, string)>();
+        public void AddField(string fieldName, string value) { fields.Add((fieldName, value ?? "")); }
         public Dictionary<string, string> headers
         {
-            get
-            {
-                return new Dictionary<string, string>
-                {
-                    ["Content-Type"] = Multipart ? "multipart/form-data; boundary=\"" + boundary + "\"" : "application/x-www-form-urlencoded"
-                };
-            }
+            get { return new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" }; }
         }
-
         public byte[] data
         {
-            get
-            {
-                if (!Multipart)
-                    return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.value)))));
-                var ms = new MemoryStream();
-                void Write(string s) { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
-                foreach (var f in fields)
-                {
-                    Write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"");
-                    Write(f.fileName != null ? "; filename=\"" + f.fileName + "\"\r\nContent-Type: " + f.mime + "\r\n\r\n" : "\r\n\r\n");
-                    ms.Write(f.value, 0, f.value.Length);
-                    Write("\r\n");
-                }
-                Write("--" + boundary + "--\r\n");
-                return ms.ToArray();
-            }
+            get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(f.value)))); }
         }
-        public override string ToString() { return Encoding.UTF8.GetString(data); }
     }
 
     // GAMESTUDIO_SERVER (a folder, or an http://127.0.0.1:PORT/ URL) serves https://www.gamestudio.example/.
@@ -136,10 +104,8 @@ namespace UnityEngine
 
         public bool isDone { get { return task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0.5f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0.5f; } }
         public string error { get { return isDone ? failure : null; } }
         public byte[] bytes { get { return isDone && result != null ? result : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
         {
@@ -151,10 +117,6 @@ namespace UnityEngine
                 return tex = t;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
-        public void LoadImageIntoTexture(Texture2D target) { target.LoadImage(bytes); }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
         public void Dispose() { }
     }
 }

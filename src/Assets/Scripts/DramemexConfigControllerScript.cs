@@ -659,7 +659,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		if (thisProductDict != null)
 		{
 			object o;
-			if (thisProductDict.TryGetValue<object>(supportChristmasCountdownKey, out o)) return !Convert.ToBoolean(o); 
+			if (thisProductDict.TryGetValue<object>(supportChristmasCountdownKey, out o)) return Convert.ToBoolean(o); 
 		}
 		if (ConfigCommonScript.instance != null) return ConfigCommonScript.instance.supportChristmasCountdown;
 		return false; // default value
@@ -670,7 +670,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		if (thisProductDict != null)
 		{
 			object o;
-			if (thisProductDict.TryGetValue<object>(enableDramemexButtonKey, out o)) return !Convert.ToBoolean(o); 
+			if (thisProductDict.TryGetValue<object>(enableDramemexButtonKey, out o)) return Convert.ToBoolean(o); 
 		}
 		if (ConfigCommonScript.instance != null) return ConfigCommonScript.instance.enableDramemexButton;
 		return false; // default value

@@ -36,12 +36,14 @@ public class SkillzWrapperScript : MonoBehaviour {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    SkillzCrossPlatform.LaunchSkillz();
   }
 
   public void OnSkillzWillLaunch() {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    skillzActive = true;
   }
 
   public void OnSkillzLaunchCompleted() {
@@ -54,35 +56,42 @@ public class SkillzWrapperScript : MonoBehaviour {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    skillzActive = false;
   }
 
   public void OnTournamentAborted() {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    GameSceneScript.instance.GamePrematureEnd();
   }
 
   public void OnTournamentWillBegin( Match match) {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    GameSceneScript.instance.SetSkillzParams( match.GameParams);
+    GameControllerScript.instance.StartGame();
   }
 
   public void OnTournamentCompleted() {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    GameSceneScript.instance.GamePrematureEnd();
   }
 
   public void UpdatePlayerScore( int score) {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    SkillzCrossPlatform.UpdatePlayersCurrentScore( score);
   }
 
   public void FinishTournament( int score) {
     if( ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.None) {
       return;
     }
+    SkillzCrossPlatform.ReportFinalScore( score);
   }
 }

@@ -17,7 +17,7 @@ public class OptionsPanelScript : PanelScript
     {
         allBars.Add(optionsBar);
 
-        openOrder.Clear();
+        openOrder.Add(optionsBar);
         googlePlayButton.gameObject.SetActive(true);
         base.Start();
     }
@@ -79,6 +79,7 @@ public class OptionsPanelScript : PanelScript
             return;
 
         SFXControllerScript.instance.PlaySound(ESound.Click);
+        Application.OpenURL(facebookLink);
     }
 
     void OnApplicationPause (bool isInPause)
