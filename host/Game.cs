@@ -77,10 +77,7 @@ public static class Game
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Mathf.RoundToInt(seconds * 60.0f) && !EngineHost.quitRequested; i++)
-        {
-            EngineHost.Step();
-        }
+        EngineHost.Run(seconds);
     }
 
     // Presses a button as NGUI's camera would, only if it is active and enabled. Buttons that the game
@@ -107,9 +104,16 @@ public static class Game
         return true;
     }
 
+    // An open alert or promo covers the screen: only its own buttons take clicks.
     static IEnumerable<UIButton> Buttons()
     {
-        return UnityEngine.Object.FindObjectsOfType<UIButton>().Where(Visible);
+        MonoBehaviour cover = Overlays().FirstOrDefault();
+        return UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => Visible(b) && (cover == null || b.transform.IsChildOf(cover.transform)));
+    }
+
+    static IEnumerable<MonoBehaviour> Overlays()
+    {
+        return new MonoBehaviour[] { AlertPanelScript.instance, DramemexAdPanelScript.instance }.Where(o => o != null && o.gameObject.activeInHierarchy);
     }
 
     // On screen: active, not faded out and not under a bar that has slid off screen.
@@ -142,13 +146,12 @@ public static class Game
         IEnumerable<string> panels = UnityEngine.Object.FindObjectsOfType<PanelScript>()
             .Where(p => p.GetPanelState() != PanelScript.EState.Closed && p.gameObject.activeInHierarchy)
             .Select(p => p.gameObject.name + (p.GetPanelState() == PanelScript.EState.Open ? string.Empty : " (" + p.GetPanelState() + ")"));
-        IEnumerable<string> overlays = new MonoBehaviour[] { AlertPanelScript.instance, DramemexAdPanelScript.instance }
-            .Where(o => o != null && o.gameObject.activeInHierarchy).Select(o => o.gameObject.name);
-        sb.AppendLine("panels: " + string.Join(", ", panels.Concat(overlays)));
+        sb.AppendLine("panels: " + string.Join(", ", panels.Concat(Overlays().Select(o => o.gameObject.name))));
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => Visible(l) && !string.IsNullOrEmpty(l.text)))
         {
             sb.AppendLine("label " + label.gameObject.name + ": " + label.text.Replace("\n", " "));
         }
+        if (GameSceneScript.instance != null && GameSceneScript.instance.GetState() == GameSceneBaseScript.EState.Normal) sb.AppendLine("next obstacle: " + UnityEngine.Object.FindObjectsOfType<TrackSectionScript>().Where(s => s.hasObstacle && s.transform.position.z > GameSceneScript.instance.playerRunner.transform.position.z).OrderBy(s => s.transform.position.z).Select(s => s.obstacleType + " in " + (s.transform.position.z - GameSceneScript.instance.playerRunner.transform.position.z).ToString("0.0", CultureInfo.InvariantCulture) + " m").FirstOrDefault());
         sb.Append("buttons: " + string.Join(", ", Buttons().Select(b => b.gameObject.name + (b.isEnabled ? string.Empty : " (disabled)"))));
         return sb.ToString();
     }

@@ -164,6 +164,7 @@ public static class GameScene
         GameObject hurdle = Scenes.Node("Hurdle", go.transform);
         section.hurdle = hurdle.AddComponent<HurdleScript>();
         Kinematic(hurdle);
+        hurdle.AddComponent<KnockOverScript>();
         BoxCollider hurdleBox = hurdle.AddComponent<BoxCollider>();
         hurdleBox.center = new Vector3(0.0f, HurdleHeight * 0.5f, 0.0f);
         hurdleBox.size = new Vector3(TrackWidth, HurdleHeight, HurdleDepth);
@@ -179,6 +180,7 @@ public static class GameScene
         GameObject limbo = Scenes.Node("Limbo", go.transform);
         section.limbo = limbo.AddComponent<LimboScript>();
         Kinematic(limbo);
+        limbo.AddComponent<KnockOverScript>();
         BoxCollider bar = limbo.AddComponent<BoxCollider>();
         bar.center = new Vector3(0.0f, LimboBarBottom + LimboBarHeight * 0.5f, 0.0f);
         bar.size = new Vector3(TrackWidth, LimboBarHeight, 0.1f);
@@ -202,5 +204,18 @@ public static class GameScene
         Rigidbody body = go.AddComponent<Rigidbody>();
         body.isKinematic = true;
         body.useGravity = false;
+    }
+}
+
+// Unity's hurdles and limbo bars are light rigidbodies that a falling runner knocks over and passes (so a continued
+// run goes on); boxes here can't tip, so a hit one drops under the track. HurdleScript / LimboScript.Reset stand it up.
+public class KnockOverScript : MonoBehaviour
+{
+    void OnCollisionEnter(Collision collision)
+    {
+        if (collision.collider.GetComponent<RunnerScript>() != null)
+        {
+            transform.localPosition += new Vector3(0.0f, -2.0f, 0.0f);
+        }
     }
 }

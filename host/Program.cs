@@ -16,6 +16,7 @@ public static class Program
                 break;
             }
         }
+        EngineHost.Broadcast("OnApplicationPause", true); // the player leaves: Android pauses the app first
         PlayerPrefs.Save();
         return 0;
     }

@@ -49,6 +49,7 @@ public class Player : IDisposable
     public void Dispose()
     {
         EngineHost.Reset();
+        Prime31.PlayGameServices.Reset(); // the Play Games session (sign-in, cloud snapshots) ends with the player
         try
         {
             Directory.Delete(folder, true);

@@ -22,14 +22,6 @@ namespace Prime31
             }
         }
 
-        public static List<object> listFromJson(this string json)
-        {
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                return FromElement(doc.RootElement) as List<object>;
-            }
-        }
-
         static object FromElement(JsonElement e)
         {
             switch (e.ValueKind)

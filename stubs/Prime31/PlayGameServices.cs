@@ -74,11 +74,6 @@ namespace Prime31
 
         public static void enableDebugLog(bool shouldEnable) { }
 
-        public static bool isSignedIn()
-        {
-            return signedIn;
-        }
-
         public static void attemptSilentAuthentication()
         {
             authenticate();

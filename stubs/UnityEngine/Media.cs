@@ -112,7 +112,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         public float speed = 1f;
         public RuntimeAnimatorController runtimeAnimatorController;
         string state = "Default";
@@ -135,9 +134,6 @@ namespace UnityEngine
         {
             return new AnimatorStateInfo { stateName = state, length = 1f, speed = speed, normalizedTime = (Time.time - stateStart) * speed };
         }
-        public T GetBehaviour<T>() where T : StateMachineBehaviour { return behaviours.OfType<T>().FirstOrDefault(); }
-        /// <summary>Stand-in extra: attach a state machine behaviour (the host's scene builder does this).</summary>
-        public void AddBehaviour(StateMachineBehaviour behaviour) { behaviours.Add(behaviour); }
 
         internal override void EngineEnable(bool on) { if (on) stateStart = Time.time; }
     }

@@ -64,7 +64,7 @@ public class ObjectPoolScript : MonoBehaviour
             {
                 inUse[i] = true;
                 pool[i].SetActive(true);
-                allActiveObjects.Add(pool[i]);
+                if (!allActiveObjects.Contains(pool[i])) allActiveObjects.Add(pool[i]);
                 return pool[i];
             }
         }

@@ -520,7 +520,7 @@ public class SocialControllerScript : MonoBehaviour {
   }
 
   public void OpenRateApp() {
-    Application.OpenURL(androidRateLink);
+    Application.OpenURL(androidShareLink);
     FlurryControllerScript.instance.LogEvent("RateApp");
   }
 
