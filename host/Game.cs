@@ -151,7 +151,17 @@ public static class Game
         {
             sb.AppendLine("label " + label.gameObject.name + ": " + label.text.Replace("\n", " "));
         }
-        if (GameSceneScript.instance != null && GameSceneScript.instance.GetState() == GameSceneBaseScript.EState.Normal) sb.AppendLine("next obstacle: " + UnityEngine.Object.FindObjectsOfType<TrackSectionScript>().Where(s => s.hasObstacle && s.transform.position.z > GameSceneScript.instance.playerRunner.transform.position.z).OrderBy(s => s.transform.position.z).Select(s => s.obstacleType + " in " + (s.transform.position.z - GameSceneScript.instance.playerRunner.transform.position.z).ToString("0.0", CultureInfo.InvariantCulture) + " m").FirstOrDefault());
+        // during a run: how far the next obstacle is, so that a typed player can time a jump or a slide
+        if (GameSceneScript.instance != null && GameSceneScript.instance.GetState() == GameSceneBaseScript.EState.Normal)
+        {
+            float z = GameSceneScript.instance.playerRunner.transform.position.z;
+            TrackSectionScript next = UnityEngine.Object.FindObjectsOfType<TrackSectionScript>()
+                .Where(s => s.hasObstacle && s.transform.position.z > z).OrderBy(s => s.transform.position.z).FirstOrDefault();
+            if (next != null)
+            {
+                sb.AppendLine("next obstacle: " + next.obstacleType + " in " + (next.transform.position.z - z).ToString("0.0", CultureInfo.InvariantCulture) + " m");
+            }
+        }
         sb.Append("buttons: " + string.Join(", ", Buttons().Select(b => b.gameObject.name + (b.isEnabled ? string.Empty : " (disabled)"))));
         return sb.ToString();
     }

@@ -63,7 +63,7 @@ namespace Heyzap
 
         static AdDisplayListener listener;
 
-        public static bool showing { get; private set; }
+        static bool showing;
 
         public static void SetDisplayListener(AdDisplayListener displayListener)
         {
@@ -91,116 +91,84 @@ namespace Heyzap
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        static AdDisplayListener listener;
-        static bool available;
-        static bool showing;
+        static readonly FullscreenAd ad = new FullscreenAd("interstitial", null);
 
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
-        }
-
-        internal static void Reset()
-        {
-            listener = null;
-            available = showing = false;
-        }
-
-        public static void Fetch()
-        {
-            if (HeyzapAds.started && !available)
-            {
-                available = true;
-                listener?.Invoke("available", "default");
-            }
-        }
-
-        public static bool IsAvailable()
-        {
-            return available && !showing;
-        }
-
-        public static void Show()
-        {
-            if (!IsAvailable())
-            {
-                listener?.Invoke("failed", "default");
-                return;
-            }
-            available = false;
-            showing = true;
-            EngineHost.Print("[ads] show interstitial");
-            listener?.Invoke("show", "default");
-            HeyzapAds.Run(Finish());
-        }
-
-        static IEnumerator Finish()
-        {
-            yield return new WaitForSecondsRealtime(HeyzapAds.AdSeconds);
-            showing = false;
-            EngineHost.Print("[ads] hide interstitial");
-            listener?.Invoke("hide", "default");
-            Fetch();
-        }
+        public static void SetDisplayListener(AdDisplayListener displayListener) { ad.listener = (state, tag) => displayListener(state, tag); }
+        internal static void Reset() { ad.Reset(); }
+        // interstitials are fetched again by themselves once hidden
+        public static void Fetch() { if (HeyzapAds.started && !ad.available) ad.Fetch(); }
+        public static bool IsAvailable() { return ad.IsAvailable(); }
+        public static void Show() { ad.Show(Fetch); }
     }
 
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        static AdDisplayListener listener;
-        static bool available;
-        static bool showing;
+        static readonly FullscreenAd ad = new FullscreenAd("incentivized", "incentivized_result_complete");
 
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
-        }
-
-        internal static void Reset()
-        {
-            listener = null;
-            available = showing = false;
-        }
-
+        public static void SetDisplayListener(AdDisplayListener displayListener) { ad.listener = (state, tag) => displayListener(state, tag); }
+        internal static void Reset() { ad.Reset(); }
         public static void Fetch()
         {
-            if (!HeyzapAds.started)
-            {
-                listener?.Invoke("fetch_failed", "default");
-                return;
-            }
-            available = true;
-            listener?.Invoke("available", "default");
+            if (HeyzapAds.started) ad.Fetch();
+            else ad.Report("fetch_failed");
         }
+        public static bool IsAvailable() { return ad.IsAvailable(); }
+        public static void Show() { ad.Show(null); }
+    }
 
-        public static bool IsAvailable()
+    // One kind of fullscreen ad: available once fetched; shown for AdSeconds of unscaled time, then hidden.
+    class FullscreenAd
+    {
+        readonly string name;
+        readonly string result;
+        internal System.Action<string, string> listener;
+        internal bool available;
+        bool showing;
+
+        internal FullscreenAd(string name, string result)
         {
-            return available && !showing;
+            this.name = name;
+            this.result = result;
         }
 
-        public static void Show()
+        internal void Report(string state) { if (listener != null) listener(state, "default"); }
+        internal void Reset() { listener = null; available = showing = false; }
+        internal bool IsAvailable() { return available && !showing; }
+
+        internal void Fetch()
+        {
+            available = true;
+            Report("available");
+        }
+
+        internal void Show(System.Action afterHide)
         {
             if (!IsAvailable())
             {
-                listener?.Invoke("failed", "default");
+                Report("failed");
                 return;
             }
             available = false;
             showing = true;
-            EngineHost.Print("[ads] show incentivized");
-            listener?.Invoke("show", "default");
-            HeyzapAds.Run(Finish());
+            EngineHost.Print("[ads] show " + name);
+            Report("show");
+            HeyzapAds.Run(Finish(afterHide));
         }
 
-        static IEnumerator Finish()
+        IEnumerator Finish(System.Action afterHide)
         {
             yield return new WaitForSecondsRealtime(HeyzapAds.AdSeconds);
             showing = false;
-            EngineHost.Print("[ads] incentivized complete");
-            listener?.Invoke("incentivized_result_complete", "default");
-            EngineHost.Print("[ads] hide incentivized");
-            listener?.Invoke("hide", "default");
+            if (result != null)
+            {
+                EngineHost.Print("[ads] " + name + " complete");
+                Report(result);
+            }
+            EngineHost.Print("[ads] hide " + name);
+            Report("hide");
+            if (afterHide != null) afterHide();
         }
     }
 }
