@@ -165,6 +165,10 @@ public class RunTests
             TrackSectionScript[] sections = Track.GetComponentsInChildren<TrackSectionScript>();
             sections[5].tokens[0].Collected();
             sections[4].hurdle.transform.localPosition = new Vector3(0, -2, 0);
+            Track.minObstacleChance = 1;
+            Track.Reset();
+            Assert.All(sections, s => Assert.Equal(s.transform.position.z >= 12 * Track.clearSectionsAtStart, s.hasObstacle));
+            Track.minObstacleChance = 0;
             Track.Reset(); // difficulty 0
             Assert.All(sections, s => Assert.False(s.hasObstacle));
             Assert.All(sections, s => Assert.All(s.tokens, t => Assert.True(t.gameObject.activeSelf)));
@@ -174,11 +178,12 @@ public class RunTests
             Assert.Null(At(12 * 11 + 6.1f));
 
             typeof(GameSceneScript).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameSceneScript.instance, 500);
-            Track.Reset(); // full difficulty
-            for (int i = 0; i < 12; i++)
+            GameSceneScript.instance.playerRunner.transform.position = new Vector3(0, 0, 12 * 8);
+            EngineHost.Step(); // the sections passed are laid again ahead, at full difficulty
+            for (int i = 12; i < 18; i++)
             {
                 TrackSectionScript s = At(12 * i);
-                Assert.Equal(i >= Track.clearSectionsAtStart, s.hasObstacle);
+                Assert.True(s.hasObstacle);
                 Assert.Equal(s.hasObstacle && s.obstacleType == EObstacle.Hurdle, s.hurdle.gameObject.activeSelf);
                 Assert.Equal(s.hasObstacle && s.obstacleType == EObstacle.WaterJump, s.waterJump.gameObject.activeSelf);
                 Assert.Equal(s.hasObstacle && s.obstacleType == EObstacle.Limbo, s.limbo.gameObject.activeSelf);

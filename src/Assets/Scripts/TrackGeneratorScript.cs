@@ -37,22 +37,23 @@ public class TrackGeneratorScript : MonoBehaviour {
 		while(sections[0].transform.position.z + sectionLength * sectionsBehind < playerZ) {
 			TrackSectionScript section = sections[0];
 			sections.RemoveAt(0);
-			LaySection(section);
+			LaySection(section, GameSceneScript.instance.Difficulty());
 			sections.Add(section);
 		}
 	}
 
+	// lays a fresh track, as easy as the start of a run
 	public void Reset() {
 		nextSectionIndex = 0;
 		foreach(TrackSectionScript section in sections) {
-			LaySection(section);
+			LaySection(section, 0.0f);
 		}
 	}
 
-	private void LaySection(TrackSectionScript section) {
+	private void LaySection(TrackSectionScript section, float difficulty) {
 		int index = nextSectionIndex++;
 		section.transform.position = transform.position + new Vector3(0.0f, 0.0f, index * sectionLength);
-		float obstacleChance = Mathf.Lerp(minObstacleChance, maxObstacleChance, GameSceneScript.instance.Difficulty());
+		float obstacleChance = Mathf.Lerp(minObstacleChance, maxObstacleChance, difficulty);
 		bool obstacle = index >= clearSectionsAtStart && RandomExt.Range(0.0f, 1.0f) < obstacleChance;
 		section.Setup(obstacle, (TrackSectionScript.EObstacle)RandomExt.Range(0, 3), RandomExt.Range(0.0f, 1.0f) < tokenChance);
 	}
