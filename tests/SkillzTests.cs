@@ -17,7 +17,12 @@ public class SkillzTests
             Assert.True(player.Printed("begins {mode=standard}"));
             Assert.Equal(EGameState.Ingame, GameControllerScript.instance.GetState());
             Assert.DoesNotContain("StartButton", player.Screen());
-            player.Do("click TutorialButton", "wait 10");
+            player.Do("click TutorialButton");
+            for (int i = 0; i < 3600 && !player.Printed("[skillz] final score"); i++)
+            {
+                EngineHost.Step();
+            }
+            player.Do("wait 1");
             Assert.True(player.Printed("[skillz] score 1"));
             int finals = player.printed.FindAll(l => l.StartsWith("[skillz] final score")).Count;
             Assert.True(finals >= 1);

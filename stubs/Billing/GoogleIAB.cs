@@ -45,7 +45,6 @@ namespace Prime31
         public static event Action<string> consumePurchaseFailedEvent;
 
         internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
-        internal static void BillingNotSupported(string error) { billingNotSupportedEvent?.Invoke(error); }
         internal static void QueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { queryInventorySucceededEvent?.Invoke(purchases, skus); }
         internal static void QueryInventoryFailed(string error) { queryInventoryFailedEvent?.Invoke(error); }
         internal static void PurchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }

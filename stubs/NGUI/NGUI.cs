@@ -67,20 +67,10 @@ public class EventDelegate
     }
 }
 
-// Anything with an alpha; finalAlpha multiplies in every parent rect's alpha.
+// Anything with an alpha.
 public abstract class UIRect : MonoBehaviour
 {
     public abstract float alpha { get; set; }
-
-    public float finalAlpha
-    {
-        get
-        {
-            Transform parent = transform.parent;
-            UIRect parentRect = parent != null ? parent.GetComponentInParent<UIRect>() : null;
-            return parentRect != null ? alpha * parentRect.finalAlpha : alpha;
-        }
-    }
 }
 
 public class UIWidget : UIRect

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Prime31
 {
-    public enum GPGSnapshotConflictPolicy { Manual, LongestPlaytime, LastKnownGood, MostRecentlyModified, HighestProgress }
+    public enum GPGSnapshotConflictPolicy { LongestPlaytime = 1 }
 
     public class GPGSnapshotMetadata
     {

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace SkillzSDK
 {
-    public enum Environment { Sandbox, Production }
+    public enum Environment { Sandbox }
 
     public class Match
     {

@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static bool quitRequested { get; internal set; }
         public static Action<string> output = Console.WriteLine;
-        /// <summary>Exceptions thrown by scripts (logged as Unity does, and kept here for tests).</summary>
+        // Exceptions thrown by scripts (logged as Unity does, and kept here for tests).
         public static readonly List<Exception> exceptions = new List<Exception>();
 
         public static void Print(string line) { output?.Invoke(line); }
@@ -102,7 +102,7 @@ namespace UnityEngine
                 if (mb.started && Runnable(mb)) Messages.Send(mb, message, null, false);
         }
 
-        /// <summary>Sends a message (e.g. OnApplicationPause, true) to every live behaviour, as the player does.</summary>
+        // Sends a message (e.g. OnApplicationPause, true) to every live behaviour, as the player does.
         public static void Broadcast(string message, object arg = null)
         {
             foreach (MonoBehaviour mb in Behaviours())
@@ -294,7 +294,6 @@ namespace UnityEngine
             Debug.ResetState();
             AudioListener.pause = false;
             AndroidJavaObject.calls.Clear();
-            Random.InitState(12345);
             Font.ResetEvents();
         }
     }
@@ -316,14 +315,8 @@ namespace UnityEngine.SceneManagement
     {
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
-        public string name { get { return data?.name; } }
-        public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
         public bool IsValid() { return data != null; }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
-        public override bool Equals(object o) { return o is Scene s && s.data == data; }
-        public override int GetHashCode() { return data != null ? data.GetHashCode() : 0; }
     }
 
     public static class SceneManager
@@ -338,15 +331,11 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { EngineHost.QueueLoad(sceneBuildIndex, mode); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { EngineHost.QueueLoad(IndexOf(sceneName), mode); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return EngineHost.QueueLoad(sceneBuildIndex, mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return EngineHost.QueueLoad(IndexOf(sceneName), mode); }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene) { return scene.IsValid() ? EngineHost.QueueUnload(scene.data) : null; }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-
-        public static Scene GetActiveScene() { return new Scene(EngineHost.activeScene); }
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -20,7 +19,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -40,7 +38,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return trans; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
@@ -51,7 +48,6 @@ namespace UnityEngine
                 return !destroyed;
             }
         }
-        public Scene scene { get { return new Scene(isAsset ? null : trans.root.gameObject.ownScene); } }
         internal SceneData sceneData { get { return isAsset ? null : trans.root.gameObject.ownScene; } }
 
         public void SetActive(bool value)
@@ -60,8 +56,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             EngineHost.RefreshActivation(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void Attach(Component c)
         {
@@ -96,15 +90,12 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             return SelfAndDescendants(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
         }
         public T GetComponentInParent<T>() { return GetComponentsInParent<T>(false).FirstOrDefault(); }
-        public Component GetComponentInParent(Type type) { return GetComponentsInParent(type, false).FirstOrDefault(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
         {
@@ -115,8 +106,6 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -127,19 +116,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        // ---- finding ----
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.Trim('/').Split(new[] { '/' }, 2);
-                GameObject root = EngineHost.liveObjects.FirstOrDefault(g => !g.destroyed && g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
-                Transform found = root?.transform.Find(parts[1]);
-                return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
-            }
-            return EngineHost.liveObjects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
-        }
     }
 
     public class Component : Object
@@ -149,27 +125,15 @@ namespace UnityEngine
         public GameObject gameObject { get { return gameObjectRef; } }
         public Transform transform { get { return gameObjectRef?.transform; } }
         public override string name { get { return gameObjectRef != null ? gameObjectRef.name : base.name; } set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; } }
-        public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
         public bool CompareTag(string t) { return gameObjectRef.tag == t; }
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return gameObjectRef.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type type) { return gameObjectRef.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
 
         // engine-side hooks for built-in components (audio plays on awake, etc.)
         internal bool awoken;
@@ -192,7 +156,6 @@ namespace UnityEngine
                 if (gameObjectRef != null && !gameObjectRef.isAsset) EngineHost.RefreshActivation(this);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObjectRef != null && gameObjectRef.activeInHierarchy && enableNotified; } }
         internal override bool isBehaviourEnabled { get { return enabledFlag; } }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -45,19 +44,13 @@ namespace UnityEngine
         public float length { get; private set; }
         public AudioClip(string name, float lengthSeconds) { this.name = name; length = lengthSeconds; }
         public static AudioClip Create(string name, float lengthSeconds) { return new AudioClip(name, lengthSeconds); }
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip(name, (float)lengthSamples / frequency);
-        }
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         bool playing;
         float playEnd, oneShotEnd;
@@ -76,7 +69,6 @@ namespace UnityEngine
             playing = true;
             playEnd = Time.unscaledTime + (clip != null ? clip.length : 0f);
         }
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             if (oneShot != null) oneShotEnd = Math.Max(oneShotEnd, Time.unscaledTime + oneShot.length);
@@ -93,46 +85,32 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static bool pause;
-        public static float volume = 1f;
     }
 
     // ---- animation: parameters are kept; a state lasts one second (normalizedTime) ----
-    public class RuntimeAnimatorController : Object { }
-
     public struct AnimatorStateInfo
     {
         internal string stateName;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public float speed { get; internal set; }
-        public int fullPathHash { get { return Animator.StringToHash(stateName ?? ""); } }
-        public bool IsName(string name) { return stateName == name || (stateName != null && stateName.EndsWith("." + name)); }
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
         string state = "Default";
         float stateStart;
-
-        public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name) h = h * 31 + c; return h; } }
 
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateStart = Time.time - normalizedTime; }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { stateName = state, length = 1f, speed = speed, normalizedTime = (Time.time - stateStart) * speed };
+            return new AnimatorStateInfo { stateName = state, normalizedTime = (Time.time - stateStart) * speed };
         }
 
         internal override void EngineEnable(bool on) { if (on) stateStart = Time.time; }
@@ -141,11 +119,8 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     // ---- particles: state only ----
@@ -162,9 +137,9 @@ namespace UnityEngine
         {
             readonly ParticleSystem system;
             internal MainModule(ParticleSystem system) { this.system = system; }
-            public MinMaxCurve startSpeed { get { return system.startSpeedValue; } set { system.startSpeedValue = value; } }
-            public bool loop { get { return system.looping; } set { system.looping = value; } }
-            public float duration { get { return system.durationValue; } set { system.durationValue = value; } }
+            public MinMaxCurve startSpeed { set { system.startSpeedValue = value; } }
+            public bool loop { set { system.looping = value; } }
+            public float duration { set { system.durationValue = value; } }
         }
 
         internal MinMaxCurve startSpeedValue = new MinMaxCurve(5f);
@@ -175,9 +150,7 @@ namespace UnityEngine
         float playStart;
 
         public MainModule main { get { return new MainModule(this); } }
-        public float duration { get { return durationValue; } }
         public bool isPlaying { get { return playing && !paused && (looping || Time.time - playStart < durationValue); } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
@@ -195,10 +168,7 @@ namespace UnityEngine
     }
 
     // ---- renderers, meshes, materials ----
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -218,23 +188,14 @@ namespace UnityEngine
     {
         internal Material[] sharedMaterialList = new Material[0];
         bool instanced;
-        public bool enabled = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
-        public bool receiveShadows = true;
 
         public Material sharedMaterial
         {
             get { return sharedMaterialList.Length > 0 ? sharedMaterialList[0] : null; }
-            set { sharedMaterialList = new[] { value }; instanced = false; }
         }
-        public Material[] sharedMaterials { get { return (Material[])sharedMaterialList.Clone(); } set { sharedMaterialList = (Material[])value.Clone(); instanced = false; } }
         // as in Unity, touching .material(s) gives this renderer its own copies
-        public Material material
-        {
-            get { Instance(); return sharedMaterial; }
-            set { sharedMaterialList = new[] { value }; instanced = true; }
-        }
-        public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterialList = (Material[])value.Clone(); instanced = true; } }
+        public Material material { get { Instance(); return sharedMaterial; } }
         void Instance()
         {
             if (instanced) return;
@@ -246,10 +207,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class Mesh : Object
     {
@@ -260,26 +218,20 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     // ---- textures and sprites (no pixels; a PNG's size is read from its IHDR header) ----
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     public class Texture : Object
     {
         protected int texWidth, texHeight;
-        public virtual int width { get { return texWidth; } set { texWidth = value; } }
-        public virtual int height { get { return texHeight; } set { texHeight = value; } }
+        public virtual int width { get { return texWidth; } }
     }
 
     public class Texture2D : Texture
     {
-        public TextureFormat format = TextureFormat.RGBA32;
         byte[] encoded;
 
         public Texture2D(int width, int height) { texWidth = width; texHeight = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
 
         internal static bool ReadPngSize(byte[] data, out int w, out int h)
         {
@@ -297,8 +249,6 @@ namespace UnityEngine
             texWidth = w; texHeight = h; encoded = (byte[])data.Clone();
             return true;
         }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         // the loaded PNG, or a minimal valid white PNG of this size
         public byte[] EncodeToPNG()
@@ -336,26 +286,20 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, name = texture != null ? texture.name : "" };
         }
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public class Font : Object
     {
         public static event Action<Font> textureRebuilt;
         internal static void ResetEvents() { textureRebuilt = null; }
-        /// <summary>Stand-in extra: raise textureRebuilt as the engine does after RequestCharactersInTexture grows the atlas.</summary>
 
-        public Material material;
-        public Font() { }
         public Font(string name) { this.name = name; }
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
     }
@@ -363,7 +307,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { On, TwoSided }
 }
 
 namespace UnityEngine.UI
@@ -371,9 +315,6 @@ namespace UnityEngine.UI
     // uGUI's Text: a MonoBehaviour keeping its text and look.
     public class Text : MonoBehaviour
     {
-        public string text = "";
         public Color color = Color.white;
-        public Font font;
-        public int fontSize = 14;
     }
 }

@@ -24,27 +24,10 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new[] { value } : null));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this && c.Started(routine)).ToArray()) co.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this && c.methodName == methodName).ToArray()) co.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in EngineHost.coroutines.Where(c => c.owner == this).ToArray()) co.Stop();
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // Messages (Awake, Update, OnCollisionEnter, SendMessage targets...) are found by name, any visibility, inherited too.
@@ -113,7 +96,6 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         internal void Complete() { done = true; }
     }
 
@@ -122,8 +104,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        readonly IEnumerator first;
-        internal readonly string methodName;
         internal bool finished;
         Func<bool> waiting;
         int yieldFrame;
@@ -131,13 +111,8 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            first = routine;
-            string typeName = routine.GetType().Name; // compiler names iterators "<Name>d__N"
-            methodName = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
             stack.Push(routine);
         }
-
-        internal bool Started(IEnumerator routine) { return ReferenceEquals(first, routine) || stack.Contains(routine); }
         internal void Stop() { finished = true; stack.Clear(); }
 
         internal bool Ready()

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return id; }
@@ -38,7 +37,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             EngineHost.QueueDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -49,7 +47,6 @@ namespace UnityEngine
         }
 
         // ---- finding ----
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -65,16 +62,8 @@ namespace UnityEngine
         }
 
         // ---- instantiation ----
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, false, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, false, position, rotation); }
+        public static Object Instantiate(Object original) { return Cloner.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object { return (T)Instantiate((Object)original, parent, worldSpace); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
         internal Object ShallowCopy()
         {
@@ -89,7 +78,7 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        public static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original)
         {
             if (ReferenceEquals(original, null) || original.destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -111,10 +100,6 @@ namespace UnityEngine
                 foreach (var (from, to) in pairs)
                     for (int i = 0; i < from.components.Count; i++)
                         CopyComponent(from.components[i], to.components[i], map);
-                Transform t = root.transform;
-                if (parent != null) t.SetParent(parent, worldSpace);
-                if (position.HasValue) t.position = position.Value;
-                if (rotation.HasValue) t.rotation = rotation.Value;
             }
             finally { EngineHost.deferActivation--; }
             EngineHost.ActivateCreated(pairs.Select(p => p.to));
@@ -226,7 +211,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
 
     // ---- attributes (inspector hints; no effect here except SerializeField for Instantiate) ----
@@ -234,20 +218,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 }
 
 namespace UnityEngine.Advertisements
 {
     // Unity Ads is not used (only a `using`); the namespace needs one type to exist.
-    public static class Advertisement
-    {
-        public static bool isSupported { get { return false; } }
-        public static bool isInitialized { get { return false; } }
-    }
+    public static class Advertisement { }
 }

@@ -5,31 +5,22 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
+    [Flags] public enum RigidbodyConstraints { FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float drag;
-        public float angularDrag = 0.05f;
         public float mass = 1f;
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
         public RigidbodyConstraints constraints;
-        internal bool sleeping;
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public void Sleep() { sleeping = true; velocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
     }
 
     public class Collider : Component
     {
-        internal bool enabledFlag = true;
-        public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
         public bool isTrigger;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -56,20 +47,12 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Vector3 relativeVelocity { get; internal set; }
     }
 
     // 2D physics types (the scripts only forward their messages; nothing simulates 2D here)
-    public class Collider2D : Component { public bool isTrigger; public bool enabled = true; }
-    public class Collision2D
-    {
-        public Collider2D collider { get; internal set; }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Vector2 relativeVelocity { get; internal set; }
-    }
+    public class Collider2D : Component { }
+    public class Collision2D { }
 
     public static class Physics
     {
@@ -94,8 +77,6 @@ namespace UnityEngine
             gravity = new Vector3(0f, -9.81f, 0f);
             ignored.Clear(); contacts.Clear(); triggers.Clear();
         }
-
-        static bool Live(Component c) { return !c.destroyed && c.gameObject.activeInHierarchy; }
         static Vector3 Velocity(Rigidbody rb) { return rb != null ? rb.velocity : Vector3.zero; }
 
         internal static void Simulate(float dt)
@@ -103,7 +84,7 @@ namespace UnityEngine
             var bodies = Object.FindObjectsOfType<Rigidbody>();
             foreach (Rigidbody rb in bodies)
             {
-                if (rb.isKinematic || rb.sleeping) continue;
+                if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
                 Vector3 v = rb.velocity;
@@ -113,7 +94,7 @@ namespace UnityEngine
                 rb.transform.position += v * dt;
             }
 
-            Collider[] colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabledFlag).ToArray();
+            Collider[] colliders = Object.FindObjectsOfType<Collider>();
             var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var newContacts = new Dictionary<(Collider, Collider), Vector3>();
             var newTriggers = new HashSet<(Collider, Collider)>();

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float dt)
@@ -36,14 +34,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
     // The host sets the state (SetMouseButton, SetKey, mousePosition); Down/Up hold for the one frame after a change.
     public static class Input
@@ -76,13 +67,10 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return Get(KeyCode.Mouse0 + button).held; }
         public static bool GetMouseButtonDown(int button) { return Get(KeyCode.Mouse0 + button).down; }
         public static bool GetMouseButtonUp(int button) { return Get(KeyCode.Mouse0 + button).up; }
-        public static bool GetKey(KeyCode key) { return Get(key).held; }
         public static bool GetKeyDown(KeyCode key) { return Get(key).down; }
-        public static bool GetKeyUp(KeyCode key) { return Get(key).up; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -98,12 +86,6 @@ namespace UnityEngine
         }
         public static string temporaryCachePath { get { Directory.CreateDirectory(cachePath); return cachePath; } set { cachePath = value; } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string version = "1.0";
-        public static string identifier = "com.dramemex.game";
-        public static string bundleIdentifier { get { return identifier; } }
         public static int targetFrameRate = -1;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -157,28 +139,21 @@ namespace UnityEngine
 
         static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
         public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? ""; }
         public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Remove(key); }
         public static void DeleteAll() { store = new Store(); }
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        void Log(object message);
     }
 
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public void Log(object message) { Debug.Log(message); }
     }
 
     // Log prints the message as is; warnings, errors and exceptions get a "Warning: "/"Error: "/"Exception: " prefix.
@@ -187,30 +162,25 @@ namespace UnityEngine
         static readonly Logger theLogger = new Logger();
         public static bool isDebugBuild = true;
         public static ILogger logger { get { return theLogger; } }
-        public static ILogger unityLogger { get { return theLogger; } }
         internal static void ResetState() { isDebugBuild = true; theLogger.logEnabled = true; }
 
-        static void Write(string prefix, object message, LogType type)
+        static void Write(string prefix, object message)
         {
             if (!theLogger.logEnabled) return;
             string text = message == null ? "Null" : message.ToString();
             EngineHost.Print(prefix + text);
         }
-        public static void Log(object message) { Write("", message, LogType.Log); }
-        public static void Log(object message, Object context) { Write("", message, LogType.Log); }
-        public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message, LogType.Warning); }
-        public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
-        public static void LogError(object message, Object context) { Write("Error: ", message, LogType.Error); }
-        public static void LogException(Exception exception) { Write("Exception: ", exception, LogType.Exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void Log(object message) { Write("", message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
     }
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     // The Android device: every constructor and Call is recorded in `calls` and printed as "[device] ...".
@@ -243,10 +213,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return typeof(T) == typeof(string) ? default(T) : Result<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { Record(className + "." + methodName + "(" + Args(args) + ")"); }
         public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return typeof(T) == typeof(string) ? default(T) : Result<T>(methodName); }
-        public T Get<T>(string fieldName) { return Result<T>(fieldName); }
         public T GetStatic<T>(string fieldName) { return Result<T>(fieldName); }
-        public void Set<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
-        public void SetStatic<T>(string fieldName, T value) { Record(className + "." + fieldName + " = " + value); }
         public void Dispose() { }
     }
 

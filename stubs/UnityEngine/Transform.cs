@@ -26,7 +26,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; hasChanged = true; } }
         public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; hasChanged = true; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -38,15 +37,13 @@ namespace UnityEngine
             get { return parentTransform != null ? parentTransform.rotation * localRotationValue : localRotationValue; }
             set { localRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale
         {
             get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScaleValue) : localScaleValue; }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -88,17 +85,6 @@ namespace UnityEngine
             parentTransform = p;
             p?.children.Add(this);
             hasChanged = true;
-        }
-
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => !c.destroyed && c.name == part);
-                if (t == null) return null;
-            }
-            return t;
         }
     }
 }

@@ -35,15 +35,12 @@ namespace UnityEngine
         string failure;
         Texture2D tex;
 
-        public string url { get; private set; }
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             string target = Rewrite(url);
             if (target.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) { ReadFile(target); task = Task.CompletedTask; }
             else task = Fetch(target, postData, headers);
@@ -103,7 +100,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0.5f; } }
         public string error { get { return isDone ? failure : null; } }
         public byte[] bytes { get { return isDone && result != null ? result : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
