@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,18 +13,13 @@ using Xunit;
 
 public class ConfigTests
 {
-    static string RepoServer([CallerFilePath] string here = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "host", "server"));
-    }
-
     // a temp copy of the server whose app config is edited (the products' "runner" entry)
     static string Server(Action<JsonNode> edit)
     {
         string root = Path.Combine(Path.GetTempPath(), "runner-server-" + Guid.NewGuid().ToString("N")), dir = Path.Combine(root, "appconfigdebug");
-        foreach (string file in Directory.GetFiles(Path.Combine(RepoServer(), "appconfigdebug"), "*", SearchOption.AllDirectories))
+        foreach (string file in Directory.GetFiles(Path.Combine(Player.ServerFolder(), "appconfigdebug"), "*", SearchOption.AllDirectories))
         {
-            string copy = Path.Combine(dir, Path.GetRelativePath(Path.Combine(RepoServer(), "appconfigdebug"), file));
+            string copy = Path.Combine(dir, Path.GetRelativePath(Path.Combine(Player.ServerFolder(), "appconfigdebug"), file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
@@ -111,7 +105,7 @@ public class ConfigTests
     [Fact]
     public void J14_DownloadsTheConfigAndItsImagesAndARestartAppliesTheCachedFlags()
     {
-        With(RepoServer(), player =>
+        With(Player.ServerFolder(), player =>
         {
             string cache = Path.Combine(player.folder, "cache");
             Directory.CreateDirectory(Path.Combine(cache, "banners"));
@@ -136,7 +130,7 @@ public class ConfigTests
     [Fact]
     public void J15_DramemexButtonListsTheOtherProductsAndOpensTheChosenOne()
     {
-        With(RepoServer(), player =>
+        With(Player.ServerFolder(), player =>
         {
             player.Boot();
             WaitFor(() => Config.AdReadyToDisplay());
@@ -157,11 +151,11 @@ public class ConfigTests
     [Fact]
     public void J16_TitleShowsThePromoViewOpensItAndTheNextStartRotates()
     {
-        With(RepoServer(), player =>
+        With(Player.ServerFolder(), player =>
         {
             string ads = Path.Combine(player.folder, "cache", "startupads");
             Directory.CreateDirectory(ads);
-            foreach (string name in new[] { "skyhopper.png", "cliffdiver.png" }) File.Copy(Path.Combine(RepoServer(), "appconfigdebug", "startupads", name), Path.Combine(ads, name));
+            foreach (string name in new[] { "skyhopper.png", "cliffdiver.png" }) File.Copy(Path.Combine(Player.ServerFolder(), "appconfigdebug", "startupads", name), Path.Combine(ads, name));
             player.Boot();
             Assert.Contains("label StartupText: Try Sky Hopper!", player.Screen());
             player.Do("click ViewAdButton", "click CancelAdButton", "wait 1");
@@ -201,7 +195,7 @@ public class ConfigTests
             Assert.True(Config.ChristmasCountdownSupport() && Config.IsDramemexButtonEnabled());
             Assert.Null(Config.InfluenceNetworkID());
         });
-        With(RepoServer(), player =>
+        With(Player.ServerFolder(), player =>
         {
             player.Boot();
             Assert.True(Config.ChristmasCountdownSupport() && Config.IsDramemexButtonEnabled());
@@ -229,7 +223,7 @@ public class ConfigTests
         {
             player.Boot();
             Assert.True(player.Printed("[flurry] ConfigDownloadFailed"));
-            Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", RepoServer());
+            Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Player.ServerFolder());
             player.Do("wait 10");
             Assert.False(player.Printed("ConfigDownloadSuccess"));
             FieldInfo attempt = typeof(DramemexConfigControllerScript).GetField("lastConfigDownloadAttempt", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,23 @@ public class Player : IDisposable
     {
         Game.Boot(folder, skillz);
         Game.Wait(5);
+    }
+
+    // the repo's studio server folder (host/server)
+    public static string ServerFolder([CallerFilePath] string here = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "host", "server"));
+    }
+
+    // one run without input: the runner falls at an obstacle, the continue (if offered) is declined, the level end opens
+    public void PlayToLevelEnd()
+    {
+        Do("click StartButton", "wait 2", "click TutorialButton");
+        for (int i = 0; i < 90 && GameControllerScript.instance.GetState() != EGameState.LevelEnd; i++)
+        {
+            Do("wait 1");
+        }
+        Do("wait 2", "click EndGameButton", "wait 3");
     }
 
     public void Do(params string[] commands)

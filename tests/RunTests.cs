@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 using EObstacle = TrackSectionScript.EObstacle;
@@ -242,7 +241,7 @@ public class RunTests
     [Fact]
     public void J7_TokensOnTheTrackAreCountedTimesTheMultiplier()
     {
-        Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Server());
+        Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Player.ServerFolder());
         try
         {
             using (Player player = new Player())
@@ -267,11 +266,6 @@ public class RunTests
         {
             Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", null);
         }
-    }
-
-    static string Server([CallerFilePath] string here = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "host", "server"));
     }
 
     [Fact]

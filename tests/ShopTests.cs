@@ -36,17 +36,6 @@ public class ShopTests : IDisposable
         return UnityEngine.Object.FindObjectsOfType<ShopItemScript>().Single(i => i.itemNameLabel.text == name);
     }
 
-    // one run to its end screen: no input, the runner falls at an obstacle; the continue, once open, is declined
-    static void Run(Player player)
-    {
-        player.Do("click StartButton", "wait 2", "click TutorialButton");
-        for (int i = 0; i < 40 && !player.Screen().Contains("panels: ContinuePanel" + Environment.NewLine); i++)
-        {
-            player.Do("wait 0.5");
-        }
-        player.Do("click EndGameButton", "wait 3");
-    }
-
     [Fact]
     public void J11_BuysAnOutfitAfterConfirmingAndWearsItOnTheTitle()
     {
@@ -88,7 +77,7 @@ public class ShopTests : IDisposable
             // the configured interval: a video offered every AdInterval plays, an interstitial one play later
             DramemexConfigControllerScript.instance.defaultAdInterval = 1;
             GameControllerScript.instance.ResetAdIntervalCounters();
-            Run(player);
+            player.PlayToLevelEnd();
             Assert.True(player.Printed("[ads] show banner (bottom)"));
             int tokens = SaveDataScript.instance.GetTokens();
             player.Do("click VideoButton", "wait 3");
@@ -96,7 +85,7 @@ public class ShopTests : IDisposable
             Assert.Equal(tokens + 20, SaveDataScript.instance.GetTokens());
             player.Do("click LevelEndTitleButton", "wait 3");
             Assert.False(player.Printed("[ads] show interstitial"));
-            Run(player);
+            player.PlayToLevelEnd();
             player.Do("click LevelEndTitleButton", "wait 3");
             Assert.True(player.Printed("[ads] show interstitial"));
             Assert.True(player.Printed("[ads] hide interstitial"));

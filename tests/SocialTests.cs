@@ -5,27 +5,10 @@ using Xunit;
 
 public class SocialTests
 {
-    static Player Boot()
-    {
-        PlayGameServices.Reset();
-        return new Player();
-    }
-
-    // runs a game until the runner falls, then ends it past the continue panel
-    static void Run(Player player)
-    {
-        player.Do("click StartButton", "wait 2", "click TutorialButton");
-        for (int i = 0; i < 90 && GameControllerScript.instance.GetState() != EGameState.LevelEnd; i++)
-        {
-            player.Do("wait 1");
-        }
-        player.Do("wait 2", "click EndGameButton", "wait 3");
-    }
-
     [Fact]
     public void J2TitleButtonsSignOutAndInRateSoundEscape()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             Assert.True(player.Printed("[playgames] signed in")); // silent sign-in at start
             Assert.Contains("LeaderboardButton", player.Screen());
@@ -48,9 +31,9 @@ public class SocialTests
     [Fact]
     public void J18NewBestIsSubmittedAndSavedToTheCloud()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
-            Run(player);
+            player.PlayToLevelEnd();
             int best = SaveDataScript.instance.GetScore();
             Assert.True(best > 0);
             Assert.True(player.Printed("[playgames] submit score " + best + " to CgkIrunner0001EAIQAQ"));
@@ -62,9 +45,9 @@ public class SocialTests
     [Fact]
     public void J19ShareRateFacebookAndTwitterOpenTheirLinks()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
-            Run(player);
+            player.PlayToLevelEnd();
             player.Do("click ShareButton");
             int score = GameSceneScript.instance.Score();
             Assert.True(player.Printed("putExtra(EXTRA_TEXT, I just ran " + score + "m in Runner! Can you beat me? https://play.google.com/store/apps/details?id=com.gamestudio.runner)"));
@@ -82,7 +65,7 @@ public class SocialTests
     [Fact]
     public void J20OptionsDeletesProgressOnlyAfterConfirming()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             SaveDataScript.instance.SetScore(40);
             player.Do("click OptionsButton", "wait 2", "click MoreGamesButton", "click OptionsFacebookButton", "click DeleteButton", "wait 1", "click CrossButton", "wait 1");
@@ -102,7 +85,7 @@ public class SocialTests
     [Fact]
     public void FailedSignInFromTheButtonAlerts()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             player.Do("click GooglePlayButton", "wait 1", "click TickButton", "wait 1");
             PlayGameServices.FailSignInForTest(true);
@@ -115,7 +98,7 @@ public class SocialTests
     [Fact]
     public void AchievementIsQueuedUntilSignInThenUnlocked()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             SocialControllerScript.instance.GooglePlaySignOut();
             SocialControllerScript.instance.SubmitAchievement(SocialControllerScript.EAchievement.EAchievement2);
@@ -140,7 +123,7 @@ public class SocialTests
     [InlineData(30, 30, 30)] // same
     public void CloudMergeKeepsTheHighestOfLocalAndCloud(int local, int cloud, int merged)
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             SaveDataScript.instance.SetScore(local);
             LoadCloud("{\"Score\":" + cloud + ",\"ShopItem1\":1}");
@@ -155,7 +138,7 @@ public class SocialTests
     [Fact]
     public void CloudSnapshotNotNewerThanTheLastMergedIsIgnored()
     {
-        using (Player player = Boot())
+        using (Player player = new Player())
         {
             LoadCloud("{\"Score\":50}");
             SaveDataScript.instance.SetScore(10);

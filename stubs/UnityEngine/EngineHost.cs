@@ -151,8 +151,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void RefreshActivation(Component c) { Activate(c); }
-
         internal static void RefreshActivation(GameObject go)
         {
             if (go.isAsset) return;

@@ -153,7 +153,7 @@ namespace UnityEngine
             {
                 if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (gameObjectRef != null && !gameObjectRef.isAsset) EngineHost.RefreshActivation(this);
+                if (gameObjectRef != null && !gameObjectRef.isAsset) EngineHost.Activate(this);
             }
         }
         internal override bool isBehaviourEnabled { get { return enabledFlag; } }

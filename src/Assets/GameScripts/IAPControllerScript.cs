@@ -100,7 +100,7 @@ public class IAPControllerScript : MonoBehaviour {
 		if (index < 0) {
 			return;
 		}
-		if (IsProductConsumable(productId)) {
+		if (ConfigCommonScript.instance.productConsumable[index]) {
 			GoogleIAB.consumeProduct(productId);
 		} else {
 			SaveDataScript.instance.SetIAPPurchaseItem(productId, true);
