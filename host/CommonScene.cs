@@ -232,8 +232,6 @@ public static class CommonScene
         options.musicButton = Scenes.Button("MusicButton", o, new Vector3(-200, 300, 0), title, "OnSoundButton", "UI_button_music");
         options.sfxButton = Scenes.Button("SfxButton", o, new Vector3(200, 300, 0), null, null, "UI_button_sound");
         options.googlePlayButton = Scenes.Button("OptionsGooglePlayButton", o, new Vector3(0, 100, 0), title, "OnGooglePlayButton", "UI_button_signin");
-        Scenes.Button("ResumeButton", o, new Vector3(-200, -100, 0), options, "OnOptionsButton");
-        Scenes.Button("RestartButton", o, new Vector3(200, -100, 0), options, "OnRestart");
         Scenes.Button("MoreGamesButton", o, new Vector3(-200, -300, 0), options, "OnMoreGames");
         Scenes.Button("DeleteButton", o, new Vector3(200, -300, 0), options, "OnDeletePress");
         Scenes.Button("OptionsFacebookButton", o, new Vector3(-200, -500, 0), options, "OnFacebookButton");

@@ -11,6 +11,8 @@ using UnityEngine.SceneManagement;
 
 public static class Game
 {
+    const string Usage = "(wait SECONDS, hold, release, click NAME, key escape, show)";
+
     public static string DefaultDataFolder()
     {
         return Environment.GetEnvironmentVariable("DRAMEMEX_DATA") ?? Path.Combine(Path.GetTempPath(), "dramemex-runner");
@@ -40,7 +42,13 @@ public static class Game
         switch (words[0])
         {
             case "wait":
-                Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                float seconds;
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    EngineHost.Print("not a number of seconds: '" + arg + "' " + Usage);
+                    break;
+                }
+                Wait(seconds);
                 break;
             case "hold":
                 Input.SetMouseButton(0, true);
@@ -69,7 +77,7 @@ public static class Game
                 EngineHost.Print(Show());
                 break;
             default:
-                EngineHost.Print("unknown command " + words[0] + " (wait SECONDS, hold, release, click NAME, key escape, show)");
+                EngineHost.Print("unknown command " + words[0] + " " + Usage);
                 break;
         }
         return !EngineHost.quitRequested;
@@ -104,10 +112,10 @@ public static class Game
         return true;
     }
 
-    // An open alert or promo covers the screen: only its own buttons take clicks.
+    // An open alert, promo or options panel covers the screen: only its own buttons take clicks.
     static IEnumerable<UIButton> Buttons()
     {
-        MonoBehaviour cover = Overlays().FirstOrDefault();
+        MonoBehaviour cover = Overlays().FirstOrDefault() ?? UnityEngine.Object.FindObjectsOfType<OptionsPanelScript>().FirstOrDefault(o => o.GetPanelState() != PanelScript.EState.Closed);
         return UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => Visible(b) && (cover == null || b.transform.IsChildOf(cover.transform)));
     }
 

@@ -68,7 +68,8 @@ public class SocialTests
         using (Player player = new Player())
         {
             SaveDataScript.instance.SetScore(40);
-            player.Do("click OptionsButton", "wait 2", "click MoreGamesButton", "click OptionsFacebookButton", "click DeleteButton", "wait 1", "click CrossButton", "wait 1");
+            player.Do("click OptionsButton", "wait 2", "click StartButton", "click MoreGamesButton", "click OptionsFacebookButton", "click DeleteButton", "wait 1", "click CrossButton", "wait 1");
+            Assert.True(player.Printed("no active button StartButton"));
             Assert.True(player.Printed("OpenURL: market://search?q=pub:"));
             Assert.True(player.Printed("OpenURL: https://www.facebook.com/gamestudio"));
             Assert.Equal(40, SaveDataScript.instance.GetScore());
