@@ -244,8 +244,11 @@ public class RunTests
         Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Player.ServerFolder());
         try
         {
-            using (Player player = new Player())
+            using (Player player = new Player(boot: false))
             {
+                Directory.CreateDirectory(player.folder);
+                File.WriteAllText(Path.Combine(player.folder, "playerprefs.json"), "{\"ints\":{\"Tokens\":10}}");
+                player.Boot();
                 for (int i = 0; i < 200 && !player.Printed("[flurry] ConfigDownloadSuccess"); i++)
                 {
                     player.Do("wait 0.1");
@@ -257,9 +260,19 @@ public class RunTests
                 player.Do("wait 1.6");
                 Assert.Contains("label TokenChangeInfoLabel: BONUS", player.Screen());
                 player.Do("wait 1");
-                Assert.Equal(6, SaveDataScript.instance.GetTokens());
+                Assert.Equal(16, SaveDataScript.instance.GetTokens());
                 Assert.All(At(12).tokens, t => Assert.False(t.gameObject.activeSelf));
-                Assert.Contains("label TokenLabel: 6", player.Screen());
+                Assert.Contains("label TokenLabel: 16", player.Screen());
+                // the level end shows the new total at once, and its "+6 NEW" slides off
+                At(Z + 20).Setup(true, EObstacle.Hurdle, false);
+                for (int i = 0; i < 900 && GameControllerScript.instance.GetState() != EGameState.LevelEnd; i++)
+                {
+                    EngineHost.Step();
+                }
+                Assert.Contains("label TokenLabel: 16", player.Screen());
+                Assert.Contains("label TokenChangeLabel: +6", player.Screen());
+                player.Do("wait 3");
+                Assert.DoesNotContain("TokenChangeLabel", player.Screen());
             }
         }
         finally

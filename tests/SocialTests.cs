@@ -19,9 +19,14 @@ public class SocialTests
             player.Do("click GooglePlayButton", "click LeaderboardButton", "click RateButton", "click SoundButton");
             Assert.True(SocialControllerScript.instance.authenticated);
             Assert.True(player.Printed("[playgames] show leaderboard CgkIrunner0001EAIQAQ"));
-            Assert.True(player.Printed("OpenURL: https://play.google.com/store/apps/details?id=com.gamestudio.runner"));
+            Assert.True(player.Printed("OpenURL: market://details?id=com.gamestudio.runner"));
             Assert.False(SaveDataScript.instance.MusicEnabled());
             Assert.False(SaveDataScript.instance.SFXEnabled());
+            // a second alert over one still fading on keeps the time scale that was before the first
+            player.Do("click GooglePlayButton");
+            AlertPanelScript.instance.Alert("Google Play", "Could not sign-in to Google Play services, please try again later!", null, () => { });
+            player.Do("wait 2", "click CrossButton");
+            Assert.Equal(1.0f, Time.timeScale);
             player.Do("key escape");
             Assert.True(EngineHost.quitRequested);
             Assert.Empty(EngineHost.exceptions);

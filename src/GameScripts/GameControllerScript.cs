@@ -123,6 +123,10 @@ public class GameControllerScript : MonoBehaviour {
         SetState(EGameState.Loading);
     }
 
+    void OnDestroy() {
+        Font.textureRebuilt -= OnFontTextureRebuilt;
+    }
+
     void Update () {
         bool PanelTransComplete = UpdateDesiredPanel();
         CacheFonts();
@@ -209,6 +213,7 @@ public class GameControllerScript : MonoBehaviour {
             if (tokensEarnt > 0) {
                 tokenDisplay.SetValue(tokensBeforePlay);
                 tokenDisplay.UpdateValue(tokensBeforePlay + tokensEarnt, "NEW", true);
+                tokensBeforePlay += tokensEarnt;
             }
 
             if (ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.Exclusive && !GameSceneScript.instance.IsClearingUp()) {
@@ -378,7 +383,7 @@ public class GameControllerScript : MonoBehaviour {
             int tokensEarnt = SaveDataScript.instance.GetTokens() - tokensBeforePlay;
             if (tokensEarnt > 0) {
                 tokenDisplay.SetValue(tokensBeforePlay);
-                tokenDisplay.UpdateValue(tokensEarnt, "NEW", true);
+                tokenDisplay.UpdateValue(tokensBeforePlay + tokensEarnt, "NEW", true);
             }
 
             AdControllerScript.instance.EnableBannerAds(true);

@@ -111,7 +111,9 @@ public class AlertPanelScript : MonoBehaviour {
 		tickCallback = tickCallbackIn;
 		crossCallback = crossCallbackIn;
 
-		previousTimeScale = Time.timeScale;
+		if (state == EState.Off || state == EState.FadeOff) {
+			previousTimeScale = Time.timeScale;
+		}
 		Time.timeScale = 0f;
 
 		SetState (EState.FadeOn);

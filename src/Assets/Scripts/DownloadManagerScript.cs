@@ -288,6 +288,15 @@ public class DownloadManagerScript : MonoBehaviour
 
         try
         {
+            // A failed write or close leaves the stream here and the file incomplete: keep the core file
+            if (fileStream != null)
+            {
+                fileStream.Dispose();
+                fileStream = null;
+
+                throw new IOException("DownloadManagerScript: write failed: " + itemInProcess.file);
+            }
+
             // Delete core file
             if (File.Exists(localStorageDir + itemInProcess.file))
             {

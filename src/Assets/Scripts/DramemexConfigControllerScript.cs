@@ -367,7 +367,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 				string startupAdFile;
 				if (p.TryGetValue(adImageKey, out startupAdFile))
 				{
-					if (downloadingFile != null && downloadingFile.CompareTo(startupAdFile) == 0) continue; // dont delete file currently being downloaded
+					if (downloadingFile != null && localFile.EndsWith(downloadingFile)) usedFileFound = true; // dont delete file currently being downloaded
 					
 					try 
 					{
@@ -401,7 +401,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 				string startupAdFile;
 				if (p.TryGetValue(dramemexBadgeKey, out startupAdFile))
 				{
-					if (downloadingFile != null && downloadingFile.CompareTo(startupAdFile) == 0) continue; // dont delete file currently being downloaded
+					if (downloadingFile != null && localFile.EndsWith(downloadingFile)) usedFileFound = true; // dont delete file currently being downloaded
 					
 					try 
 					{
@@ -435,7 +435,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 				string startupAdFile;
 				if (p.TryGetValue(bannerImageKey, out startupAdFile))
 				{
-					if (downloadingFile != null && downloadingFile.CompareTo(startupAdFile) == 0) continue; // dont delete file currently being downloaded
+					if (downloadingFile != null && localFile.EndsWith(downloadingFile)) usedFileFound = true; // dont delete file currently being downloaded
 					
 					try 
 					{
@@ -775,6 +775,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		    	
 		    	classPlayer.Dispose();
 		    	activity.Dispose();
+		    	classNativeLib.Dispose();
 		    }
 		}
 		
@@ -802,6 +803,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 			    	
 			    	classPlayer.Dispose();
 			    	activity.Dispose();
+			    	classNativeLib.Dispose();
 			    }
 			}
 		}

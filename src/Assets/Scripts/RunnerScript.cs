@@ -191,6 +191,7 @@ public class RunnerScript : MonoBehaviour {
 	private void SetExclusiveTrigger(string trigger) {
 		animator.ResetTrigger("Warmup");
 		animator.ResetTrigger("RunningStart");
+		animator.ResetTrigger("Running");
 		animator.ResetTrigger("Jump");
 		animator.ResetTrigger("FallHurdle");
 		animator.ResetTrigger("FallBarrier");

@@ -60,7 +60,10 @@ public class UIBarSliderScript : MonoBehaviour
         {
             UIWidget parentWidget = this.transform.parent.GetComponentInParent<UIWidget>();
             
-            parentWidget.UpdateAnchors();
+            if (parentWidget != null)
+            {
+                parentWidget.UpdateAnchors();
+            }
         }
 
         this.Update();

@@ -98,13 +98,13 @@ public class WebBehaviourScript : MonoBehaviour
     {
         this.posting = true;
 
-        www = new WWW(url, form);
+        WWW www = this.www = new WWW(url, form);
 
         yield return www;
 
         this.posting = false;
 
-        var success = string.IsNullOrEmpty(this.www.error);
+        var success = string.IsNullOrEmpty(www.error);
         if (success)
         {
             if (Debug.isDebugBuild == true)
@@ -116,7 +116,7 @@ public class WebBehaviourScript : MonoBehaviour
         {
             if (Debug.isDebugBuild == true)
             {
-                Debug.Log("Post failed, url: " + url + ", form: " + form.data + ", error: " + this.www.error);
+                Debug.Log("Post failed, url: " + url + ", form: " + form.data + ", error: " + www.error);
             }
         }
 
@@ -125,6 +125,6 @@ public class WebBehaviourScript : MonoBehaviour
             callback(this.context, success);
         }
 
-        this.www.Dispose();
+        www.Dispose();
     }
 }

@@ -25,7 +25,7 @@ public class RenderNormalsScript : MonoBehaviour
 			{
 				Vector3[] vertices = mesh.vertices;
 				Vector3[] normals = mesh.normals;
-				for (int i=0;i<vertices.Length;i++)
+				for (int i=0;i<vertices.Length && i<normals.Length;i++)
 				{
 					Vector3 p = this.transform.TransformPoint(vertices[i]);
 					Vector3 n = this.transform.TransformDirection(normals[i]);

@@ -100,7 +100,7 @@ public class ShopPanelScript : PanelScript {
       ShopItemScript shopItem = Instantiate( shopItemPrefab) as ShopItemScript;
       shopItem.transform.SetParent( scrollView.transform);
       shopItem.transform.localScale = Vector3.one;
-      shopItem.transform.localPosition = new Vector3((i & 1) == 0 ? -itemOffsetX : itemOffsetX, itemOffsetY * (i / 2), 0.0f);
+      shopItem.transform.localPosition = new Vector3((items.Count & 1) == 0 ? -itemOffsetX : itemOffsetX, itemOffsetY * (items.Count / 2), 0.0f);
 
       if( linkedToIAP) {
         shopItem.SetupIAP(ConfigCommonScript.instance.names[i],

@@ -345,6 +345,7 @@ public class SocialControllerScript : MonoBehaviour {
           if (Debug.isDebugBuild) {
             Debug.Log("Exception saving scores for posting");
           }
+          return;
         } finally {
           if (fs != null) {
             fs.Close();
@@ -520,7 +521,7 @@ public class SocialControllerScript : MonoBehaviour {
   }
 
   public void OpenRateApp() {
-    Application.OpenURL(androidShareLink);
+    Application.OpenURL(androidRateLink);
     FlurryControllerScript.instance.LogEvent("RateApp");
   }
 
