@@ -29,6 +29,16 @@ public class Player : IDisposable
         Game.Wait(5);
     }
 
+    // a new player whose saved data holds this many tokens
+    public static Player WithTokens(int tokens)
+    {
+        Player player = new Player(boot: false);
+        Directory.CreateDirectory(player.folder);
+        File.WriteAllText(Path.Combine(player.folder, "playerprefs.json"), "{\"ints\":{\"Tokens\":" + tokens + "}}");
+        player.Boot();
+        return player;
+    }
+
     // the repo's studio server folder (host/server)
     public static string ServerFolder([CallerFilePath] string here = "")
     {

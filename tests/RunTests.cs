@@ -244,11 +244,8 @@ public class RunTests
         Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Player.ServerFolder());
         try
         {
-            using (Player player = new Player(boot: false))
+            using (Player player = Player.WithTokens(10))
             {
-                Directory.CreateDirectory(player.folder);
-                File.WriteAllText(Path.Combine(player.folder, "playerprefs.json"), "{\"ints\":{\"Tokens\":10}}");
-                player.Boot();
                 for (int i = 0; i < 200 && !player.Printed("[flurry] ConfigDownloadSuccess"); i++)
                 {
                     player.Do("wait 0.1");

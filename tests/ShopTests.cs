@@ -1,7 +1,6 @@
 // J11 shop with tokens, J12 in-app purchases (the store stand-in pays only through the test's own PayForTest),
 // J13 ads through the Heyzap stand-in.
 using System;
-using System.IO;
 using System.Linq;
 using Heyzap;
 using Prime31;
@@ -22,15 +21,6 @@ public class ShopTests : IDisposable
         HeyzapAds.Reset();
     }
 
-    static Player WithTokens(int tokens)
-    {
-        Player player = new Player(boot: false);
-        Directory.CreateDirectory(player.folder);
-        File.WriteAllText(Path.Combine(player.folder, "playerprefs.json"), "{\"ints\":{\"Tokens\":" + tokens + "}}");
-        player.Boot();
-        return player;
-    }
-
     static ShopItemScript Item(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<ShopItemScript>().Single(i => i.itemNameLabel.text == name);
@@ -39,7 +29,7 @@ public class ShopTests : IDisposable
     [Fact]
     public void J11_BuysAnOutfitAfterConfirmingAndWearsItOnTheTitle()
     {
-        using (Player player = WithTokens(300))
+        using (Player player = Player.WithTokens(300))
         {
             player.Do("click ShopButton", "wait 2", "click Red Vest", "wait 1");
             Assert.Contains("label AlertDescriptionLabel: Do you want to swap 100 tokens for this item?", player.Screen());
@@ -96,7 +86,7 @@ public class ShopTests : IDisposable
     [Fact]
     public void ShopItemsAreOwnedLockedOrAffordableAndTheTitleAlertsWhatCanBeBought()
     {
-        using (Player player = WithTokens(120))
+        using (Player player = Player.WithTokens(120))
         {
             Assert.True(GameControllerScript.instance.titlescreenPanelScript.shopButtonAlert.activeSelf);
             player.Do("click ShopButton", "wait 2");
