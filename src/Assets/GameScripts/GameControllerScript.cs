@@ -128,12 +128,12 @@ public class GameControllerScript : MonoBehaviour {
     }
 
     void Update () {
-        bool PanelTransComplete = UpdateDesiredPanel();
+        bool panelTransitionComplete = UpdateDesiredPanel();
         CacheFonts();
 
         switch (state) {
             case EGameState.Loading:
-            if (PanelTransComplete && FadePanelScript.instance.state == FadePanelScript.EState.On && GameSceneScript.instance != null) {
+            if (panelTransitionComplete && FadePanelScript.instance.state == FadePanelScript.EState.On && GameSceneScript.instance != null) {
                 SetState(EGameState.Title);
                 MusicControllerScript.instance.PlayMusic(EMusic.StartupMusic);
                 if (ConfigCommonScript.instance.useGameSceneAmbient) {
@@ -145,7 +145,7 @@ public class GameControllerScript : MonoBehaviour {
             }
             break;
             case EGameState.Title:
-            if (PanelTransComplete) {
+            if (panelTransitionComplete) {
                 FadePanelScript.instance.SetState(FadePanelScript.EState.FadeOff);
                 backgroundSprite.sprite2D = backgroundTextures[RandomExt.Range(0, backgroundTextures.Length, false)];
                 if (numberOfPlaysThisSession == 0) {
@@ -178,7 +178,7 @@ public class GameControllerScript : MonoBehaviour {
             }
             break;
             case EGameState.Ingame:
-            if (PanelTransComplete) {
+            if (panelTransitionComplete) {
                 scoreDisplay.SetState(UIBarSliderScript.EState.MovingOnscreen);
             }
 
@@ -205,7 +205,7 @@ public class GameControllerScript : MonoBehaviour {
 
             break;
             case EGameState.LevelEnd:
-            if (PanelTransComplete) {
+            if (panelTransitionComplete) {
                 scoreDisplay.SetState(UIBarSliderScript.EState.MovingOnscreen);
             }
 
@@ -336,7 +336,7 @@ public class GameControllerScript : MonoBehaviour {
             break;
             case EGameState.Title:
             tokensBeforePlay = SaveDataScript.instance.GetTokens();
-            titleBestLabel.text = "BEST " + (SaveDataScript.instance.GetScore()).ToString();
+            titleBestLabel.text = "BEST " + SaveDataScript.instance.GetScore().ToString();
             GameSceneScript.instance.ShopItemActive(SaveDataScript.instance.GetActiveItem());
             break;
             case EGameState.Ingame:
@@ -377,7 +377,7 @@ public class GameControllerScript : MonoBehaviour {
                     social.SubmitBestScore(score);
                 }
             } else {
-                resultLabel.text = "BEST " + (bestScore).ToString();
+                resultLabel.text = "BEST " + bestScore.ToString();
             }
 
             int tokensEarnt = SaveDataScript.instance.GetTokens() - tokensBeforePlay;
@@ -539,7 +539,7 @@ public class GameControllerScript : MonoBehaviour {
                 return true;
             } else {
                 playsTillNextInterstitialAd = 0; // reset this timer as no ad is ready for the video ad to display so we should display an interstitial if waiting for it
-                playsTillNextVideoAd = (int)DramemexConfigControllerScript.instance.AdInterval();
+                playsTillNextVideoAd = DramemexConfigControllerScript.instance.AdInterval();
             }
         }
 
@@ -554,19 +554,19 @@ public class GameControllerScript : MonoBehaviour {
     }
 
     public void OfferedVideoOption() {
-        playsTillNextVideoAd = (int)DramemexConfigControllerScript.instance.AdInterval();
+        playsTillNextVideoAd = DramemexConfigControllerScript.instance.AdInterval();
     }
 
     public void ResetAdIntervalCounters() {
-        playsTillNextVideoAd = (int)DramemexConfigControllerScript.instance.AdInterval();
-        playsTillNextInterstitialAd = (int)DramemexConfigControllerScript.instance.AdInterval() + 1;
+        playsTillNextVideoAd = DramemexConfigControllerScript.instance.AdInterval();
+        playsTillNextInterstitialAd = DramemexConfigControllerScript.instance.AdInterval() + 1;
     }
 
     public void AwardTokens(int number, string awardText, bool displayUpdate = true) {
         if (ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.Exclusive) {
             return;
         }
-        SaveDataScript.instance.SetTokens(SaveDataScript.instance.GetTokens() + (number * (int)DramemexConfigControllerScript.instance.TokenMultiplier()));
+        SaveDataScript.instance.SetTokens(SaveDataScript.instance.GetTokens() + (number * DramemexConfigControllerScript.instance.TokenMultiplier()));
         tokenAwardText = awardText;
         if (!displayUpdate) {
             tokenDisplay.SetValue(SaveDataScript.instance.GetTokens());
@@ -578,11 +578,11 @@ public class GameControllerScript : MonoBehaviour {
         return backgroundSprite.sprite2D;
     }
 
-    public void AllowContinue (bool state) {
+    public void AllowContinue (bool allow) {
         if (ConfigCommonScript.instance.skillzSupport == ConfigCommonScript.ESkillzSupport.Exclusive) {
             return;
         }
-        allowContinue = state;
+        allowContinue = allow;
     }
 
     public bool IsContinueAllowed () {

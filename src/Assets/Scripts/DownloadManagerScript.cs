@@ -351,7 +351,7 @@ public class DownloadManagerScript : MonoBehaviour
     {
         // Check url resource was not altered during download
         string urlResource;
-        if (www.responseHeaders.TryGetValue("LOCATION", out urlResource))
+        if (wwwForDownload.responseHeaders.TryGetValue("LOCATION", out urlResource))
         {
             if (!urlResource.Contains(item.file))
             {
@@ -365,7 +365,7 @@ public class DownloadManagerScript : MonoBehaviour
         }
 
         // Check downloaded file contains data
-        if (www.bytes == null || www.bytes.Length <= 0)
+        if (wwwForDownload.bytes == null || wwwForDownload.bytes.Length <= 0)
         {
             return false;
         }
@@ -374,13 +374,13 @@ public class DownloadManagerScript : MonoBehaviour
         return true;
     }
 
-    public static void EndWriteCallback(IAsyncResult e)
+    public static void EndWriteCallback(IAsyncResult asyncResult)
     {
-        DownloadManagerScript script = e.AsyncState as DownloadManagerScript;
+        DownloadManagerScript script = asyncResult.AsyncState as DownloadManagerScript;
 
         try
         {
-            script.fileStream.EndWrite(e);
+            script.fileStream.EndWrite(asyncResult);
 
             script.fileStream.Dispose();
             script.fileStream = null;

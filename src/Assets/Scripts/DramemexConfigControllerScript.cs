@@ -34,8 +34,8 @@ public class DramemexConfigControllerScript : MonoBehaviour
 	public const string adsArrayKey = "ads";
 	public const string adURLKey = "url";
 	public const string disableBannerAdsKey = "disablebannerads";
-	public const string disableVideoAds = "disablevideoads";
-	public const string disableInterstitialAds = "disableinterstitialads";
+	public const string disableVideoAdsKey = "disablevideoads";
+	public const string disableInterstitialAdsKey = "disableinterstitialads";
 	public const string bannersOnFirstPlayKey = "bannersonfirstplay";
 	public const string adIntervalKey = "adinterval";
 	public const string downloadedKey = "downloaded";
@@ -278,7 +278,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 						{
 							if (p == thisProductDict) continue; // dont include this game's data in stats
 							
-							System.Object temp;
+							object temp;
 							if (p.TryGetValue(tokenMultiplierKey, out temp)) tokenSpecialsInOtherGames++;
 							else if (p.TryGetValue(bannerInfoTextKey, out temp) && !p.ContainsKey(appInstalledKey)) notificationInOtherGames++;
 						}
@@ -333,8 +333,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 	
 	public bool IsConfigFileInDate()
 	{
-		if ((DateTime.Now.Date.CompareTo(lastConfigDownloadTime.Date) != 0)) return false;
-		else return true;
+		return DateTime.Now.Date.CompareTo(lastConfigDownloadTime.Date) == 0;
 	}
 
 	private void CheckAdsForDownloadedImages()
@@ -398,14 +397,14 @@ public class DramemexConfigControllerScript : MonoBehaviour
 			bool usedFileFound = false;
 			foreach (Dictionary<string,object> p in allProductsDict.Values)
 			{
-				string startupAdFile;
-				if (p.TryGetValue(dramemexBadgeKey, out startupAdFile))
+				string badgeFile;
+				if (p.TryGetValue(dramemexBadgeKey, out badgeFile))
 				{
 					if (downloadingFile != null && localFile.EndsWith(downloadingFile)) usedFileFound = true; // dont delete file currently being downloaded
 					
 					try 
 					{
-						if (Path.GetFileName(startupAdFile).CompareTo(Path.GetFileName(localFile)) == 0) usedFileFound = true;
+						if (Path.GetFileName(badgeFile).CompareTo(Path.GetFileName(localFile)) == 0) usedFileFound = true;
 					}
 					catch {}
 				}
@@ -432,14 +431,14 @@ public class DramemexConfigControllerScript : MonoBehaviour
 			bool usedFileFound = false;
 			foreach (Dictionary<string,object> p in allProductsDict.Values)
 			{
-				string startupAdFile;
-				if (p.TryGetValue(bannerImageKey, out startupAdFile))
+				string bannerFile;
+				if (p.TryGetValue(bannerImageKey, out bannerFile))
 				{
 					if (downloadingFile != null && localFile.EndsWith(downloadingFile)) usedFileFound = true; // dont delete file currently being downloaded
 					
 					try 
 					{
-						if (Path.GetFileName(startupAdFile).CompareTo(Path.GetFileName(localFile)) == 0) usedFileFound = true;
+						if (Path.GetFileName(bannerFile).CompareTo(Path.GetFileName(localFile)) == 0) usedFileFound = true;
 					}
 					catch {}
 				}
@@ -469,10 +468,10 @@ public class DramemexConfigControllerScript : MonoBehaviour
 				
 				ads.Add(thisProduct);
 
-				string thisAdImageKey, thisAdURLKey;
-				if (thisProduct.TryGetValue(adImageKey, out thisAdImageKey) && thisProduct.TryGetValue(adURLKey, out thisAdURLKey))
+				string thisAdImage, thisAdURL;
+				if (thisProduct.TryGetValue(adImageKey, out thisAdImage) && thisProduct.TryGetValue(adURLKey, out thisAdURL))
 				{
-					if (Debug.isDebugBuild && debugOutput) Debug.Log("DramemexConfig:ParseAdFile: Ad image: " + thisAdImageKey + ", URL: " + thisAdURLKey);
+					if (Debug.isDebugBuild && debugOutput) Debug.Log("DramemexConfig:ParseAdFile: Ad image: " + thisAdImage + ", URL: " + thisAdURL);
 				}
 				else if (Debug.isDebugBuild && debugOutput) Debug.Log("DramemexConfig:ParseAdFile: Invalid ad!");
 			}
@@ -487,7 +486,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		// start with the saved ad index number
 		int index = Mathf.Clamp(PlayerPrefs.GetInt("StartupAdIndex", 0), 0, ads.Count - 1);
 		
-		System.Object ignoreThis;
+		object ignoreThis;
 		bool hasOtherApps = false;
 		
 		// go through each ad in this order and use the first where the image has been downloaded already and the ad isn't for this product
@@ -639,7 +638,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		if (thisProductDict != null)
 		{
 			object o;
-			if (thisProductDict.TryGetValue<object>(disableVideoAds, out o)) return !Convert.ToBoolean(o); 
+			if (thisProductDict.TryGetValue<object>(disableVideoAdsKey, out o)) return !Convert.ToBoolean(o); 
 		}
 		return defaultVideoEnabled; // default value
 	}
@@ -649,7 +648,7 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		if (thisProductDict != null)
 		{
 			object o;
-			if (thisProductDict.TryGetValue<object>(disableInterstitialAds, out o)) return !Convert.ToBoolean(o); 
+			if (thisProductDict.TryGetValue<object>(disableInterstitialAdsKey, out o)) return !Convert.ToBoolean(o); 
 		}
 		return true; // default value
 	}
@@ -763,15 +762,13 @@ public class DramemexConfigControllerScript : MonoBehaviour
 		string bundleID;
 		if (product.TryGetValue(bundleIDKey, out bundleID))
 		{
-			string bundleIDTemp = bundleID.ToString();
-			
 			if (!String.IsNullOrEmpty(bundleID)) 
 			{
 				AndroidJavaClass classPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		    	AndroidJavaObject activity = classPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		
 		    	AndroidJavaClass classNativeLib = new AndroidJavaClass("com.dramemexltd.unityandroidnativelib.UnityAndroidNativeLib");
-		    	result = classNativeLib.CallStatic<bool>("IsPackageInstalled", bundleIDTemp, activity);
+		    	result = classNativeLib.CallStatic<bool>("IsPackageInstalled", bundleID, activity);
 		    	
 		    	classPlayer.Dispose();
 		    	activity.Dispose();
@@ -791,15 +788,13 @@ public class DramemexConfigControllerScript : MonoBehaviour
 			string bundleID;
 			if (product.TryGetValue(bundleIDKey, out bundleID))
 			{
-				string bundleIDTemp = bundleID.ToString();
-				
 				if (!String.IsNullOrEmpty(bundleID)) 
 				{
 					AndroidJavaClass classPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			    	AndroidJavaObject activity = classPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			
 			    	AndroidJavaClass classNativeLib = new AndroidJavaClass("com.dramemexltd.unityandroidnativelib.UnityAndroidNativeLib");
-			    	classNativeLib.CallStatic<bool>("LaunchPackage", bundleIDTemp, activity);
+			    	classNativeLib.CallStatic<bool>("LaunchPackage", bundleID, activity);
 			    	
 			    	classPlayer.Dispose();
 			    	activity.Dispose();

@@ -49,7 +49,7 @@ public class WebBehaviourScript : MonoBehaviour
     /// <returns></returns>
     public bool Post(string url, WWWForm form, PostCallback callback = null, object context = null)
     {
-        if (this.posting == true)
+        if (this.posting)
         {
             return false;
         }
@@ -57,9 +57,7 @@ public class WebBehaviourScript : MonoBehaviour
         this.callback = callback;
         this.context = context;
 
-        bool NotInEditor = !Application.isEditor;
-
-        if (NotInEditor == true)
+        if (!Application.isEditor)
         {
             StartCoroutine(PostRoutine(url, form));
         }
@@ -67,7 +65,7 @@ public class WebBehaviourScript : MonoBehaviour
         {
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
-                if (Debug.isDebugBuild == true)
+                if (Debug.isDebugBuild)
                 {
                     Debug.Log("*Fake* Post success, url: " + url + ", form: " + form.data);
 				}
@@ -79,7 +77,7 @@ public class WebBehaviourScript : MonoBehaviour
             }
             else
             {
-                if (Debug.isDebugBuild == true)
+                if (Debug.isDebugBuild)
                 {
                     Debug.Log("*Fake* Post failed, url: " + url + ", form: " + form.data + ", error: No Network");
                 }
@@ -107,14 +105,14 @@ public class WebBehaviourScript : MonoBehaviour
         var success = string.IsNullOrEmpty(www.error);
         if (success)
         {
-            if (Debug.isDebugBuild == true)
+            if (Debug.isDebugBuild)
             {
                 Debug.Log("Post success, url: " + url + ", form: " + form.data);
 			}
         }
         else
         {
-            if (Debug.isDebugBuild == true)
+            if (Debug.isDebugBuild)
             {
                 Debug.Log("Post failed, url: " + url + ", form: " + form.data + ", error: " + www.error);
             }
@@ -122,7 +120,7 @@ public class WebBehaviourScript : MonoBehaviour
 
         if (this.callback != null)
         {
-            callback(this.context, success);
+            this.callback(this.context, success);
         }
 
         www.Dispose();

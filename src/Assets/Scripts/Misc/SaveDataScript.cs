@@ -424,7 +424,7 @@ public class SaveDataScript : MonoBehaviour
 	
 	public bool			AutoSignInGooglePlay()
 	{
-		return PlayerPrefs.GetInt("AutoSignInGooglePlay", 1 ) == 0 ? false : true;
+		return PlayerPrefs.GetInt("AutoSignInGooglePlay", 1 ) != 0;
 	}
 
 	public void			SetAutoSignInGooglePlay(bool enable)
@@ -442,7 +442,7 @@ public class SaveDataScript : MonoBehaviour
 	IsAchievementQueued(SocialControllerScript.EAchievement achievement)
 	{
 		// default false
-		return PlayerPrefs.GetInt("QueueAchievement"+((int)achievement).ToString(), 0) == 0 ? false : true;	
+		return PlayerPrefs.GetInt("QueueAchievement"+((int)achievement).ToString(), 0) != 0;
 	}
 	
 	public bool
