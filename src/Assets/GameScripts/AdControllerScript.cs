@@ -67,7 +67,7 @@ public class AdControllerScript : MonoBehaviour {
 		SuspendAllAdvertising(SaveDataScript.instance.GetNoAds());
 
 		// Setup interstitial ads
-		Heyzap.HZInterstitialAd.AdDisplayListener listener = delegate(string adState, string adTag) {
+		Heyzap.HZInterstitialAd.AdDisplayListener interstitialListener = delegate(string adState, string adTag) {
 			if ( adState.Equals("show") )
 			{
 				fullscreenAdDisplaying = true;
@@ -101,10 +101,10 @@ public class AdControllerScript : MonoBehaviour {
 				AudioListener.pause = false;
 			}
 		};
-		Heyzap.HZInterstitialAd.SetDisplayListener( listener );
+		Heyzap.HZInterstitialAd.SetDisplayListener( interstitialListener );
 
 		// Setup video ads
-		Heyzap.HZIncentivizedAd.AdDisplayListener listener2 = delegate(string adState, string adTag) {
+		Heyzap.HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate(string adState, string adTag) {
 			if ( adState.Equals("show") )
 			{
 				fullscreenAdDisplaying = true;
@@ -149,10 +149,10 @@ public class AdControllerScript : MonoBehaviour {
 				AudioListener.pause = false;
 			}
 		};
-		Heyzap.HZIncentivizedAd.SetDisplayListener( listener2 );
+		Heyzap.HZIncentivizedAd.SetDisplayListener( incentivizedListener );
 
 		// Setup banner ads
-		Heyzap.HZBannerAd.AdDisplayListener listener3 = delegate(string adState, string adTag) {
+		Heyzap.HZBannerAd.AdDisplayListener bannerListener = delegate(string adState, string adTag) {
 			if (adState == "loaded") {
 				if (suspendAllAdvertising || !DramemexConfigControllerScript.instance.BannerAdsEnabled ()) {
 					Heyzap.HZBannerAd.Hide();
@@ -163,7 +163,7 @@ public class AdControllerScript : MonoBehaviour {
 				FlurryControllerScript.instance.LogEvent("ClickedBannerAd");
 			}
 		};
-		Heyzap.HZBannerAd.SetDisplayListener( listener3 );
+		Heyzap.HZBannerAd.SetDisplayListener( bannerListener );
 
 		// Turn off debug logging
 		if ( !Debug.isDebugBuild ) {

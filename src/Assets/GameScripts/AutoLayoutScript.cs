@@ -43,14 +43,14 @@ public class AutoLayoutScript : MonoBehaviour {
 			}
 		}
 
-		int space = activeChildObjects - 1;
+		int gapCount = activeChildObjects - 1;
 
 		if ( activeChildObjects == 0 ) {
 			return;
 		}
 
 		float spacing = minSpacing + spaceMultiplier * (childObjects.Count - activeChildObjects);
-		float length = spacing * (space);
+		float length = spacing * gapCount;
 		float start = center - length * 0.5f;
 		foreach (GameObject o in childObjects) {
 			if ( o.activeSelf ) {

@@ -17,10 +17,10 @@ public class ColourAnimatorScript : MonoBehaviour {
 	private int stage;
 	private Color stageStartColour;
 
-	private Text textColour;
+	private Text text;
 	
 	void Awake() {
-		textColour = GetComponent<Text> ();
+		text = GetComponent<Text> ();
 		initialColour = GetColour ();
 	}
 
@@ -82,13 +82,13 @@ public class ColourAnimatorScript : MonoBehaviour {
 	}
 
 	void SetColour(Color newColor) {
-		if (textColour) {
-			textColour.color = newColor;
+		if (text) {
+			text.color = newColor;
 		} 
 	}
 	Color GetColour() {
-		if (textColour) {
-			return textColour.color;
+		if (text) {
+			return text.color;
 		}
 		return Color.white;
 	}

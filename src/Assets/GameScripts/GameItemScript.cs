@@ -48,17 +48,17 @@ public class GameItemScript : MonoBehaviour {
     public void Setup (Dictionary<string, object> productIn) {
         product = productIn;
 
-        string name;
-        if (MathsExtentionScript.TryGetValue(product, bannerNameKey, out name)) {
-            itemNameLabel.text = name;
+        string bannerName;
+        if (MathsExtentionScript.TryGetValue(product, bannerNameKey, out bannerName)) {
+            itemNameLabel.text = bannerName;
             itemNameLabel.gameObject.SetActive(true);
         } else {
             itemNameLabel.gameObject.SetActive(false);
         }
 
         // enable multiplier notification if in date and we have a multiplier
-        object temp;
-        if (DramemexConfigControllerScript.instance.IsConfigFileInDate() && productIn.TryGetValue("tokenmultiplier", out temp)) {
+        object tokenMultiplier;
+        if (DramemexConfigControllerScript.instance.IsConfigFileInDate() && productIn.TryGetValue(DramemexConfigControllerScript.tokenMultiplierKey, out tokenMultiplier)) {
             tokenDisplay.SetActive(true);
         } else {
             tokenDisplay.SetActive(false);

@@ -134,9 +134,9 @@ public class DebrisScript : MonoBehaviour
         fromPool = pool;
     }
 
-    public void SetChild(GameObject newChild, GameObject previousParent, DebrisFinishedCallback finsihedCallbackIn)
+    public void SetChild(GameObject newChild, GameObject previousParent, DebrisFinishedCallback finishedCallbackIn)
     {
-        finishCallback = finsihedCallbackIn;
+        finishCallback = finishedCallbackIn;
 
         returnChildTo = previousParent;
 

@@ -30,12 +30,12 @@ public class EffectNodeScript : MonoBehaviour
         pooledObj.transform.localPosition = Vector3.zero;
         pooledObj.transform.localRotation = Quaternion.identity;
 
-        OneShotEffectScript scr = pooledObj.GetComponent<OneShotEffectScript>();
+        OneShotEffectScript oneShotEffect = pooledObj.GetComponent<OneShotEffectScript>();
 
-        if (scr)
+        if (oneShotEffect)
         {
-            scr.fromPool = effectPool;
-            scr.Play();
+            oneShotEffect.fromPool = effectPool;
+            oneShotEffect.Play();
         }
     }
 }

@@ -169,7 +169,7 @@ public class GameSceneScript : GameSceneBaseScript {
 		int bestScore = (SaveDataScript.instance != null) ? SaveDataScript.instance.GetScore() : 0;
 		if(bestScore > 0) {
 			bestMarker.SetActive(true);
-			bestMarker.transform.position = new Vector3(bestMarker.transform.position.x, bestMarker.transform.position.y, (float)bestScore);
+			bestMarker.transform.position = new Vector3(bestMarker.transform.position.x, bestMarker.transform.position.y, bestScore);
 		} else {
 			bestMarker.SetActive(false);
 		}

@@ -210,7 +210,7 @@ public class RunnerScript : MonoBehaviour {
 	public void SetOutfitHair(GameObject hair) {
 		NGUITools.DestroyChildren(hairNode.transform);
 		if(hair != null) {
-			GameObject clone = (GameObject)Instantiate(hair);
+			GameObject clone = Instantiate(hair);
 			clone.transform.SetParent(hairNode.transform, false);
 		}
 	}
@@ -283,8 +283,8 @@ public class RunnerScript : MonoBehaviour {
 		foreach(HurdleScript hurdle in hurdles) {
 			Physics.IgnoreCollision(GetComponent<Collider>(), hurdle.GetComponentInChildren<Collider>(), !enableCollision);
 		}
-		LimboScript[] limboObsctacles = FindObjectsOfType<LimboScript>();
-		foreach(LimboScript limbo in limboObsctacles) {
+		LimboScript[] limbos = FindObjectsOfType<LimboScript>();
+		foreach(LimboScript limbo in limbos) {
 			Physics.IgnoreCollision(GetComponent<Collider>(), limbo.GetComponentInChildren<Collider>(), !enableCollision);
 		}
 	}

@@ -19,12 +19,7 @@ public class TitlescreenPanelScript : PanelScript
     public GameObject shopButtonAlert;
     public GameObject timeTillChristmasDisplay;
 
-    private UILabel timeTillChristmasString;
-
-
-    public TitlescreenPanelScript() : base()
-    {
-    }
+    private UILabel timeTillChristmasLabel;
 
 
     void Awake()
@@ -43,7 +38,7 @@ public class TitlescreenPanelScript : PanelScript
 
         if(timeTillChristmasDisplay != null)
         {
-            timeTillChristmasString = timeTillChristmasDisplay.GetComponentInChildren<UILabel>();
+            timeTillChristmasLabel = timeTillChristmasDisplay.GetComponentInChildren<UILabel>();
         }
     }
 
@@ -120,12 +115,12 @@ public class TitlescreenPanelScript : PanelScript
 
     void UpdateChristmasDisplay()
     {
-        if(timeTillChristmasDisplay != null && timeTillChristmasString != null)
+        if(timeTillChristmasDisplay != null && timeTillChristmasLabel != null)
         {
             TimeSpan timeToXmas = GetTimeTillChristmas();
 
             timeTillChristmasDisplay.SetActive(DramemexConfigControllerScript.instance != null && (DramemexConfigControllerScript.instance.ChristmasCountdownSupport() && timeToXmas.Days < 24));
-            timeTillChristmasString.text = timeToXmas.Days + " days\n" +
+            timeTillChristmasLabel.text = timeToXmas.Days + " days\n" +
                                             timeToXmas.Hours + (timeToXmas.Minutes < 10 ? ":0" : ":") + timeToXmas.Minutes + (timeToXmas.Seconds < 10 ? ":0" : ":") + timeToXmas.Seconds;
         }
     }

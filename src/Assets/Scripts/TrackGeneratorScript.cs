@@ -25,7 +25,7 @@ public class TrackGeneratorScript : MonoBehaviour {
 		}
 		instance = this;
 		for(int i = 0; i < numberOfSections; i++) {
-			TrackSectionScript section = Instantiate(sectionPrefab) as TrackSectionScript;
+			TrackSectionScript section = Instantiate(sectionPrefab);
 			section.transform.SetParent(transform, false);
 			sections.Add(section);
 		}

@@ -34,11 +34,11 @@ public class UIBarSliderScript : MonoBehaviour
 
 
     private EState state;
-    private UnityEngine.Vector3 positionOnscreen;
-    private UnityEngine.Vector3 positionOffscreen;
+    private Vector3 positionOnscreen;
+    private Vector3 positionOffscreen;
 
-    private int parentWidgetX;
-    private int parentWidgetY;
+    private int parentWidgetWidth;
+    private int parentWidgetHeight;
 
     private UIRect uiRect;
 
@@ -88,7 +88,7 @@ public class UIBarSliderScript : MonoBehaviour
 
         if (parentWidget != null)
         {
-            if (parentWidget.width != this.parentWidgetX || parentWidget.height != this.parentWidgetY)
+            if (parentWidget.width != this.parentWidgetWidth || parentWidget.height != this.parentWidgetHeight)
             {
                 this.CalculatePositions();
             }
@@ -104,33 +104,33 @@ public class UIBarSliderScript : MonoBehaviour
             return;
         }
 
-        this.parentWidgetX = parentWidget.width;
-        this.parentWidgetY = parentWidget.height;
+        this.parentWidgetWidth = parentWidget.width;
+        this.parentWidgetHeight = parentWidget.height;
 
         switch (this.side)
         {
             case ESide.Left:
                 {
                     this.positionOffscreen = positionOnscreen;
-                    this.positionOffscreen.x -= this.parentWidgetX;
+                    this.positionOffscreen.x -= this.parentWidgetWidth;
                 }
                 break;
             case ESide.Right:
                 {
                     this.positionOffscreen = positionOnscreen;
-                    this.positionOffscreen.x += this.parentWidgetX;
+                    this.positionOffscreen.x += this.parentWidgetWidth;
                 }
                 break;
             case ESide.Top:
                 {
                     this.positionOffscreen = positionOnscreen;
-                    this.positionOffscreen.y += this.parentWidgetY;
+                    this.positionOffscreen.y += this.parentWidgetHeight;
                 }
                 break;
             case ESide.Bottom:
                 {
                     this.positionOffscreen = positionOnscreen;
-                    this.positionOffscreen.y -= this.parentWidgetY;
+                    this.positionOffscreen.y -= this.parentWidgetHeight;
                 }
                 break;
             case ESide.Fade:

@@ -6,10 +6,6 @@ public class UIRootContentScalerScript : MonoBehaviour
 {
     public static UIRootContentScalerScript instance { get; private set; }
 
-    public UIRootContentScalerScript() : base()
-    {
-    }
-
     void Awake()
     {
         if (UIRootContentScalerScript.instance != null)

@@ -97,7 +97,7 @@ public class ShopPanelScript : PanelScript {
         }
       }
 
-      ShopItemScript shopItem = Instantiate( shopItemPrefab) as ShopItemScript;
+      ShopItemScript shopItem = Instantiate( shopItemPrefab);
       shopItem.transform.SetParent( scrollView.transform);
       shopItem.transform.localScale = Vector3.one;
       shopItem.transform.localPosition = new Vector3((items.Count & 1) == 0 ? -itemOffsetX : itemOffsetX, itemOffsetY * (items.Count / 2), 0.0f);

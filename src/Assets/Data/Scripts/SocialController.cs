@@ -100,7 +100,7 @@ public class SocialControllerScript : MonoBehaviour {
       twitterAppLink = ConfigCommonScript.instance.twitterAppLink;
     }
 
-    webBehaviour = (WebBehaviourScript)gameObject.AddComponent(typeof(WebBehaviourScript));
+    webBehaviour = gameObject.AddComponent<WebBehaviourScript>();
 
     LoadScoresForPosting();
   }
@@ -201,13 +201,13 @@ public class SocialControllerScript : MonoBehaviour {
 
   void SubmitScoreFailedEvent(string id, string error) {
     if (Debug.isDebugBuild) {
-      UnityEngine.Debug.Log("SubmitScoreFailedEvent");
+      Debug.Log("SubmitScoreFailedEvent");
     }
   }
 
   void SubmitScoreSucceededEvent(string id, Dictionary<string, object> extraData) {
     if (Debug.isDebugBuild) {
-      UnityEngine.Debug.Log("SubmitScoreSucceededEvent");
+      Debug.Log("SubmitScoreSucceededEvent");
     }
   }
 
@@ -240,7 +240,7 @@ public class SocialControllerScript : MonoBehaviour {
       timeSinceLastRetrieve += Time.unscaledDeltaTime;
     }
 
-    if ((bool)GameControllerScript.instance && GameControllerScript.instance.GetState() != EGameState.Ingame) {
+    if (GameControllerScript.instance != null && GameControllerScript.instance.GetState() != EGameState.Ingame) {
       UpdatePosts();
     }
   }

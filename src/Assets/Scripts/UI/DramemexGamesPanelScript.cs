@@ -96,9 +96,8 @@ public class DramemexGamesPanelScript : PanelScript
 			return;
 
 		int count = 0;
-		foreach(var productKeyObj in products.Keys)
+		foreach(string productKey in products.Keys)
 		{
-			string productKey  = System.Convert.ToString(productKeyObj);
 			if(productKey.CompareTo(DramemexConfigControllerScript.instance.appID) == 0)
 				// if this app is the same, don't bother showing it
 				continue;
@@ -112,7 +111,7 @@ public class DramemexGamesPanelScript : PanelScript
 			if(!product.TryGetValue(bannerImageKey, out imageObj))
 				continue;
 
-			GameItemScript newItem = (GameItemScript)Instantiate(gameItemPrefab);
+			GameItemScript newItem = Instantiate(gameItemPrefab);
 			newItem.transform.SetParent(scrollView.transform);
 			newItem.transform.localScale = Vector3.one;
 			newItem.transform.localPosition = new Vector3(0.0f, itemOffsetY*count, 0.0f);

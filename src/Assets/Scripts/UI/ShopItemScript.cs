@@ -78,15 +78,15 @@ public class ShopItemScript : MonoBehaviour
 		if(!needsIAPPrice)
 			return;
 		
-		string price = IAPControllerScript.instance.GetFormattedPriceForProduct(iapProduct);
+		string formattedPrice = IAPControllerScript.instance.GetFormattedPriceForProduct(iapProduct);
 		
-		if(!string.IsNullOrEmpty(price))
+		if(!string.IsNullOrEmpty(formattedPrice))
 		{
 			// don't need it anymore
 			needsIAPPrice = false;
 			
 			// set up
-			itemIAPPriceLabel.text = price;
+			itemIAPPriceLabel.text = formattedPrice;
 		}
 	}
 
@@ -107,7 +107,7 @@ public class ShopItemScript : MonoBehaviour
 		SetupButtonState();
 
 		string active = SaveDataScript.instance.GetActiveItem();
-		selectedItem.SetActive( (active != null && itemID.CompareTo(active) == 0) ? true : false);
+		selectedItem.SetActive(active != null && itemID.CompareTo(active) == 0);
 	}
 
 	public void

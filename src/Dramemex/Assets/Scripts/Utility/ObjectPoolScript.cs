@@ -36,7 +36,7 @@ public class ObjectPoolScript : MonoBehaviour
     {
         for (int i = 0; i < size; ++i)
         {
-            pool[i] = (GameObject)Instantiate(objectPrefab);
+            pool[i] = Instantiate(objectPrefab);
             pool[i].transform.parent = transform;
             pool[i].SetActive(false);
         }
