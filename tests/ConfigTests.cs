@@ -1,4 +1,4 @@
-// Issue 6: the remote config from the studio server (host/server/), the more-games panel, the startup promo and partner score posting.
+// The remote config from the studio server (host/server/), the more-games panel, the startup promo and partner score posting.
 using System;
 using System.IO;
 using System.Linq;
@@ -103,7 +103,7 @@ public class ConfigTests
     }
 
     [Fact]
-    public void J14_DownloadsTheConfigAndItsImagesAndARestartAppliesTheCachedFlags()
+    public void DownloadsTheConfigAndItsImagesAndARestartAppliesTheCachedFlags()
     {
         With(Player.ServerFolder(), player =>
         {
@@ -128,7 +128,7 @@ public class ConfigTests
     }
 
     [Fact]
-    public void J15_DramemexButtonListsTheOtherProductsAndOpensTheChosenOne()
+    public void DramemexButtonListsTheOtherProductsAndOpensTheChosenOne()
     {
         With(Player.ServerFolder(), player =>
         {
@@ -149,7 +149,7 @@ public class ConfigTests
     }
 
     [Fact]
-    public void J16_TitleShowsThePromoViewOpensItAndTheNextStartRotates()
+    public void TitleShowsThePromoViewOpensItAndTheNextStartRotates()
     {
         With(Player.ServerFolder(), player =>
         {
@@ -168,7 +168,7 @@ public class ConfigTests
     }
 
     [Fact]
-    public void J17_ARunsScoreIsPostedToThePartner()
+    public void ARunsScoreIsPostedToThePartner()
     {
         Partner partner = new Partner();
         With(Server(runner => runner["influenceurl"] = partner.Url), player =>

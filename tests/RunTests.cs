@@ -1,4 +1,4 @@
-// Issue 4: a run (J3..J10): the track, the runners, tokens, the fall, continue, the level end, music; and J24's save data.
+// A run: the track, the runners, tokens, the fall, continue, the level end, music; and the save data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,7 +70,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J3_StartGivesTutorialThenCountdownSpeedCameraScoreAndMusic()
+    public void StartGivesTutorialThenCountdownSpeedCameraScoreAndMusic()
     {
         using (Player player = new Player())
         {
@@ -97,7 +97,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J4_TappingJumpsHurdlesAndWaterAndHoldingSlidesUnderLimboBars()
+    public void TappingJumpsHurdlesAndWaterAndHoldingSlidesUnderLimboBars()
     {
         using (Player player = new Player())
         {
@@ -111,7 +111,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J5_AIRunnersClearEveryObstacle()
+    public void AIRunnersClearEveryObstacle()
     {
         using (Player player = new Player())
         {
@@ -136,7 +136,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J6_TheTrackIsEndlessWithAllObstaclesAndGetsHarder()
+    public void TheTrackIsEndlessWithAllObstaclesAndGetsHarder()
     {
         using (Player player = new Player())
         {
@@ -239,7 +239,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J7_TokensOnTheTrackAreCountedTimesTheMultiplier()
+    public void TokensOnTheTrackAreCountedTimesTheMultiplier()
     {
         Environment.SetEnvironmentVariable("GAMESTUDIO_SERVER", Player.ServerFolder());
         try
@@ -279,7 +279,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J8_AFallEndsTheRunWithARecordSavedAndSubmittedThenTheTitleShowsIt()
+    public void AFallEndsTheRunWithARecordSavedAndSubmittedThenTheTitleShowsIt()
     {
         using (Player player = new Player())
         {
@@ -301,7 +301,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J9_OneContinuePerRunForTokensOrVideoThenTheSecondFallEnds()
+    public void OneContinuePerRunForTokensOrVideoThenTheSecondFallEnds()
     {
         using (Player player = new Player())
         {
@@ -330,7 +330,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J10_EveryFewPlaysTheLevelEndOffersTokensForAVideoAndTheTitleAnInterstitial()
+    public void EveryFewPlaysTheLevelEndOffersTokensForAVideoAndTheTitleAnInterstitial()
     {
         using (Player player = new Player())
         {
@@ -357,7 +357,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J24_BestAndTokensAreSavedAndShownAfterARestartAndTheRunIsLogged()
+    public void BestAndTokensAreSavedAndShownAfterARestartAndTheRunIsLogged()
     {
         using (Player player = new Player())
         {

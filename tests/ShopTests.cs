@@ -1,5 +1,5 @@
-// J11 shop with tokens, J12 in-app purchases (the store stand-in pays only through the test's own PayForTest),
-// J13 ads through the Heyzap stand-in.
+// The shop with tokens, in-app purchases (the store stand-in pays only through the test's own PayForTest),
+// and ads through the Heyzap stand-in.
 using System;
 using System.Linq;
 using Heyzap;
@@ -27,7 +27,7 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void J11_BuysAnOutfitAfterConfirmingAndWearsItOnTheTitle()
+    public void BuysAnOutfitAfterConfirmingAndWearsItOnTheTitle()
     {
         using (Player player = Player.WithTokens(300))
         {
@@ -44,7 +44,7 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void J12_TheStoreRefusesUnpaidPurchasesAndNothingIsGranted()
+    public void TheStoreRefusesUnpaidPurchasesAndNothingIsGranted()
     {
         using (Player player = new Player())
         {
@@ -60,7 +60,7 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void J13_VideoForTokensAtLevelEndAndAnInterstitialAfterTheInterval()
+    public void VideoForTokensAtLevelEndAndAnInterstitialAfterTheInterval()
     {
         using (Player player = new Player())
         {

@@ -6,7 +6,7 @@ using Xunit;
 public class SocialTests
 {
     [Fact]
-    public void J2TitleButtonsSignOutAndInRateSoundEscape()
+    public void TitleButtonsSignOutAndInRateSoundEscape()
     {
         using (Player player = new Player())
         {
@@ -34,7 +34,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J18NewBestIsSubmittedAndSavedToTheCloud()
+    public void NewBestIsSubmittedAndSavedToTheCloud()
     {
         using (Player player = new Player())
         {
@@ -48,7 +48,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J19ShareRateFacebookAndTwitterOpenTheirLinks()
+    public void ShareRateFacebookAndTwitterOpenTheirLinks()
     {
         using (Player player = new Player())
         {
@@ -68,7 +68,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J20OptionsDeletesProgressOnlyAfterConfirming()
+    public void OptionsDeletesProgressOnlyAfterConfirming()
     {
         using (Player player = new Player())
         {
